@@ -144,7 +144,7 @@ public partial class AirMouseControl : FlexLayout {
             if (RightButton.IsPressed)
                 b |= 0b00000010;
 
-            if (sendOptButton && AccessChecker.HM(ImageFormat.Item3)) {
+            if (sendOptButton && AccessChecker.IsGranted(ImageFormat.Item3)) {
                 b |= 0b00000100;
             }
             

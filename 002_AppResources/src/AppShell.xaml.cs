@@ -24,7 +24,7 @@ public partial class AppShell : Shell
 		Routing.RegisterRoute(nameof(ChangeTextPage), typeof(ChangeTextPage));
 		Routing.RegisterRoute(nameof(KeyPickerPage), typeof(KeyPickerPage));
 		Routing.RegisterRoute(nameof(KeyboardLayoutListPage), typeof(KeyboardLayoutListPage));
-		Routing.RegisterRoute(nameof(KeyboardLayoutPage), typeof(KeyboardLayoutPage));
+		Routing.RegisterRoute(nameof(ShortcutKeyListPage), typeof(ShortcutKeyListPage));
 		Routing.RegisterRoute(nameof(ShortcutKeyPage), typeof(ShortcutKeyPage));
 	}
 }

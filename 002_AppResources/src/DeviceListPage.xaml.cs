@@ -43,6 +43,7 @@ public partial class DevicePage2 : ContentPage
             // The stored tick count is written once and then kept until the reset below, so it
             // marks the start of the current window.
             settings.DeviceListPageFirstTimeDilayInvokHappendBefor ??= DateTime.Now.Ticks.ToString();
+            settings.DeviceListPageInvokCount++;
             // The reset needs both more than 5 counted visits and over 2 days since the stored
             // ticks; either alone is not enough.
             if (DataSourceRegistry.Instance.DeviceListPageInvokCount > 5)

@@ -119,7 +119,8 @@ public enum Quality
 {
     Item0,
     Item1,
-    Item2
+    Item2,
+    Item3
 }
 public enum Orientation
 {

@@ -120,12 +120,12 @@ public partial class KeyboardDesignPage : ContentPage
         ImageButton btn = sender as ImageButton;
         var item = this.AF + ',' + btn.CommandParameter;
         // While this feature is not active, a dialog is shown and no navigation happens.
-        if (!AccessChecker.IsActive(ImageFormat.Item2))
+        if (!AccessChecker.IsGranted(ImageFormat.Item2))
         {
             DeviceManager.ShowDialog(EmbeddedStringTable.Instance[35], Direction.ItemMinus1, EmbeddedStringTable.Instance[36], ViewState.Item1);
             return;
         }
-        await Shell.Current.GoToAsync($"{nameof(KeyDesignPage)}?{nameof(KeyDesignPage.NavigationArgs)}={item}");
+        await Shell.Current.GoToAsync($"{nameof(KeyDesignPage)}?TK={item}");
         return;
     }
 

@@ -20,6 +20,20 @@ namespace App.Resources;
 		}
 		public bool IsPairingMode {get; set;} = false;
 		private bool stopped ;
+
+		/// <summary>
+		/// Waits up to 120 seconds for the selected device to be authenticated, one tick a second.
+		/// </summary>
+		public NormalDeviceConnectControl(IEventSink sink, bool pairingMode, string alias, DiscoveredDevice source)
+		{
+			InitializeComponent();
+			eventSink = sink;
+			IsPairingMode = pairingMode;
+			deviceAlias = alias;
+			DiscoveredDevice device = DeviceManager.SelectedDevice;
+			PhaseTickContext context = new PhaseTickContext { owner = this, source = source, device = device, deviceId = device?.DeviceId, remaining = TimeSpan.FromSeconds(120), phase = ConnectPhase.AwaitingPairing, lastCheckpoint = 120 };
+			Dispatcher.StartTimer(TimeSpan.FromSeconds(1), context.TickPhase);
+		}
         /// <summary>
         /// Only sets a flag; each tick checks it first and ends its timer.
         /// </summary>

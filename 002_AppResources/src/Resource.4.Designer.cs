@@ -2,7 +2,6 @@
 
 namespace App.Resources
 {
-	[System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Android.Build.Tasks", "13.0.99.3")]
 	public partial class Resource
 	{
 		public partial class Styleable

@@ -52,18 +52,18 @@ public partial class ToolsPage : ContentPage
     async Task OpenPrimaryToolAsync(object sender, EventArgs e)
     {
         // Without access, a notice is shown and no navigation happens.
-        if (!AccessChecker.HM(ImageFormat.Item2))
+        if (!AccessChecker.IsGranted(ImageFormat.Item2))
         {
             DeviceManager.ShowDialog(EmbeddedStringTable.Instance[35], Direction.ItemMinus1, EmbeddedStringTable.Instance[36], ViewState.Item1);
         }
         else
         {
-            await Shell.Current.GoToAsync("JZs");
+            await Shell.Current.GoToAsync(nameof(ShortcutKeyListPage));
         }
     }
     async Task OpenKeyboardLayoutsAsync(object sender, EventArgs e)
     {
-        if (!AccessChecker.HM(ImageFormat.Item2))
+        if (!AccessChecker.IsGranted(ImageFormat.Item2))
         {
             DeviceManager.ShowDialog(EmbeddedStringTable.Instance[35], Direction.ItemMinus1, EmbeddedStringTable.Instance[36], ViewState.Item1);
         }

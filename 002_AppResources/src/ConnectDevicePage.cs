@@ -1,0 +1,30 @@
+namespace App.Resources;
+
+/// <summary>
+/// Connects a device the app knows again, shown modally by DevicePage while the device is not
+/// ready; the callback runs once it is.
+/// </summary>
+public class ConnectDevicePage : ContentPage, IEventSink
+{
+    readonly Func<Task> ready;
+    readonly VerticalStackLayout steps = new();
+
+    public ConnectDevicePage(DiscoveredDevice device, Func<Task> ready)
+    {
+        this.ready = ready;
+        steps.Children.Add(new ReconnectDeviceHeaderControl());
+        Content = new ScrollView { Content = steps };
+        if (device.LoadLogin)
+            Dispatcher.Dispatch(() => Handle(device));
+        else if (device.ConnectionMode == ConnectionMode.Item1 || !DeviceManagerBase.Instance.IsEnabled)
+            steps.Children.Add(new LegacyDeviceConnectControl(this, false, device.Alias));
+        else
+            steps.Children.Add(new NormalDeviceConnectControl(this, false, device.Alias, device));
+    }
+
+    public async void Handle(DiscoveredDevice device)
+    {
+        AddDevicePage.StopSteps(steps);
+        await ready();
+    }
+}

@@ -1,0 +1,162 @@
+using Android.Bluetooth;
+using Android.Hardware;
+
+namespace App.Resources;
+
+/// <summary>The state of a device's link, as the HID device profile reports it (the order of Alignment).</summary>
+public enum ConnectionState
+{
+    Disconnected, Connecting, Connected, Disconnecting
+}
+
+/// <summary>The settings the app keeps for a device: dH, the id of its keyboard layout.</summary>
+public class DeviceSettings
+{
+    public string dH { get; set; } = "1";
+}
+
+/// <summary>
+/// A computer the phone knows, wrapping its BluetoothDevice (sj). ConnectionMode Item3 talks to it
+/// through the HID device profile, Item1 through the phone's GATT server (Bluetooth LE HID).
+/// zt holds flags: Item1 connected, Item2 bonded; j0 is the link state.
+/// </summary>
+public class DiscoveredDevice : ObservableBase, ISensorEventListener
+{
+    Quality quality;
+    Alignment alignment;
+    ConnectionMode connectionMode;
+    bool airMouse;
+    int airSpeed;
+
+    public DiscoveredDevice(BluetoothDevice device, ConnectionMode mode)
+    {
+        sj = device;
+        connectionMode = mode;
+        if (device.BondState == Bond.Bonded) quality = Quality.Item2;
+    }
+
+    DeviceManagerBase Manager => DeviceManagerBase.Instance;
+
+    public BluetoothDevice sj { get; }
+
+    public string DeviceName => sj.Name;
+    public string Name => DeviceName;
+    public string tpZ => DeviceName;
+
+    /// <summary>The device's Bluetooth address, the key every lookup uses.</summary>
+    public string DeviceId => sj.Address;
+    public string IpAddress => DeviceId;
+    public string ServiceUuid => DeviceId;
+
+    public string Alias
+    {
+        get => sj.Alias;
+        set
+        {
+            sj.Alias = value;
+            OnPropertyChanged();
+        }
+    }
+
+    public string NormalProduct => Alias;
+
+    public ConnectionMode ConnectionMode
+    {
+        get => connectionMode;
+        set => lvProperty(ref connectionMode, value, nameof(ConnectionMode), null);
+    }
+
+    public Quality zt
+    {
+        get => quality;
+        set => lvProperty(ref quality, value, nameof(zt), () => OnPropertyChanged(nameof(Quality)));
+    }
+
+    public Quality Quality => zt;
+
+    public Alignment j0
+    {
+        get => alignment;
+        set => lvProperty(ref alignment, value, nameof(j0), () => OnPropertyChanged(nameof(State)));
+    }
+
+    public ConnectionState State => (ConnectionState)j0;
+
+    public bool IsConnected => zt.HasFlag(Quality.Item1);
+    public bool Connected => IsConnected;
+    public bool IsActive => IsConnected;
+    public bool IsAuthenticated => IsConnected && sj.BondState == Bond.Bonded;
+    public bool LoadLogin => IsAuthenticated;
+
+    public DeviceSettings I9 { get; } = new DeviceSettings();
+
+    /// <summary>Whether the device page shows the air mouse.</summary>
+    public bool UM
+    {
+        get => airMouse;
+        set => lvProperty(ref airMouse, value, nameof(UM), null);
+    }
+
+    /// <summary>Pairs with the computer and connects to it on its profile.</summary>
+    public void Connect()
+    {
+        if (ConnectionMode == ConnectionMode.Item1 || !Manager.IsEnabled)
+        {
+            Manager.Gatt.Open();
+            if (sj.BondState != Bond.Bonded) sj.CreateBond();
+            return;
+        }
+        Manager.Hid.PairDevice(sj);
+        if (sj.BondState == Bond.Bonded && !IsConnected) Manager.Hid.Connect(sj);
+    }
+
+    public void OnConnecting() => Connect();
+
+    public void SendKeyboardReport(byte[] report)
+    {
+        if (ConnectionMode == ConnectionMode.Item1) Manager.Gatt.Send(sj, report);
+        else Manager.Hid.SendKeyboardReport(sj, report);
+    }
+
+    public void N5(byte[] report) => SendKeyboardReport(report);
+
+    public void SendMouseReport(byte[] report)
+    {
+        if (ConnectionMode == ConnectionMode.Item1) Manager.Gatt.Send(sj, report);
+        else Manager.Hid.SendMouseReport(sj, report);
+    }
+
+    public void DM(byte[] report) => SendMouseReport(report);
+
+    /// <summary>Starts listening to the phone's gyroscope for the air mouse.</summary>
+    public void Dk()
+    {
+        SensorManager.UnregisterListener(this);
+        SensorManager.RegisterListener(this, (int)SensorType.Item4);
+    }
+
+    /// <summary>Stops listening to the gyroscope.</summary>
+    public void lj()
+    {
+        LJ();
+        SensorManager.UnregisterListener(this);
+    }
+
+    /// <summary>Turns the phone's motion into pointer moves at the given speed until LJ.</summary>
+    public void bV(int speed) => airSpeed = speed;
+
+    public void LJ() => airSpeed = 0;
+
+    /// <summary>
+    /// Turning the phone about its vertical axis (values[2], rad/s) moves the pointer across and
+    /// tilting it (values[0]) moves it up and down, scaled by the speed: one rad/s at speed 250
+    /// moves 5 steps per reading. Each step is clamped to a signed byte.
+    /// </summary>
+    public void OnSensorChanged(SensorEvent e)
+    {
+        if (airSpeed == 0 || e.Values.Count < 3) return;
+        int dx = Math.Clamp((int)(-e.Values[2] * airSpeed / 50), -127, 127);
+        int dy = Math.Clamp((int)(-e.Values[0] * airSpeed / 50), -127, 127);
+        SendMouseReport(new byte[] { 0, (byte)dx, (byte)dy, 0 });
+    }
+}

@@ -1,0 +1,44 @@
+namespace App.Resources;
+
+/// <summary>
+/// Picks a key code for one slot. Query pm is "&lt;owner&gt;,&lt;slot&gt;", where the owner is a
+/// layout's key ("layout,block,row,key") or a shortcut key's id; the pick is stored and the page
+/// goes back.
+/// </summary>
+[QueryProperty(nameof(pm), nameof(pm))]
+public class KeyPickerPage : ContentPage
+{
+    string owner;
+    int slot;
+
+    public KeyPickerPage()
+    {
+        var list = new CollectionView { ItemsSource = Enum.GetValues<KeyCode>(), SelectionMode = SelectionMode.Single };
+        list.SelectionChanged += OnPicked;
+        Content = list;
+    }
+
+    public string pm
+    {
+        set
+        {
+            var parts = value.Split(',');
+            slot = int.Parse(parts[^1]);
+            owner = string.Join(",", parts[..^1]);
+        }
+    }
+
+    KeySlots Slots()
+    {
+        var parts = owner.Split(',');
+        if (parts.Length < 4) return AppState.Catalog.GetShortcutKey(owner);
+        return AppState.Catalog.QN(parts[0]).Fa(int.Parse(parts[1])).eY(int.Parse(parts[2])).Yc(int.Parse(parts[3]));
+    }
+
+    async void OnPicked(object sender, SelectionChangedEventArgs e)
+    {
+        if (e.CurrentSelection.FirstOrDefault() is not KeyCode code) return;
+        Slots().SetKey(slot, code);
+        await Shell.Current.GoToAsync("..");
+    }
+}

@@ -1,0 +1,124 @@
+// Stand-in for the Android OS classes the app touches (Android.App, Android.Content, Android.OS,
+// Android.Companion). There is no Android here: broadcasts are handed to the registered receivers
+// at once, and an intent sender runs the action it was made with.
+namespace Android.OS
+{
+    public enum BuildVersionCodes { O = 26, P = 28, S = 31, Tiramisu = 33 }
+
+    public static class Build
+    {
+        public static class VERSION
+        {
+            /// <summary>The Android version the stand-in reports; a test may set an older one.</summary>
+            public static BuildVersionCodes SdkInt { get; set; } = BuildVersionCodes.Tiramisu;
+        }
+    }
+}
+
+namespace Android.Content
+{
+    public class Context : Java.Lang.Object
+    {
+        static readonly List<(Context context, BroadcastReceiver receiver, IntentFilter filter)> receivers = new();
+
+        public void RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter)
+        {
+            lock (receivers) receivers.Add((this, receiver, filter));
+        }
+
+        public void UnregisterReceiver(BroadcastReceiver receiver)
+        {
+            lock (receivers) receivers.RemoveAll(r => r.receiver == receiver);
+        }
+
+        /// <summary>A system broadcast: each receiver registered for the action gets it at once.</summary>
+        public static void Broadcast(Intent intent)
+        {
+            List<(Context context, BroadcastReceiver receiver, IntentFilter filter)> matching;
+            lock (receivers) matching = receivers.Where(r => r.filter.Actions.Contains(intent.Action)).ToList();
+            foreach (var r in matching) r.receiver.OnReceive(r.context, intent);
+        }
+    }
+
+    public class IntentFilter
+    {
+        public List<string> Actions { get; } = new();
+        public void AddAction(string action) => Actions.Add(action);
+    }
+
+    public class Intent
+    {
+        readonly Dictionary<string, object> extras = new();
+        public Intent(string action) { Action = action; }
+        public string Action { get; }
+        public Intent PutExtra(string name, object value) { extras[name] = value; return this; }
+        public T GetParcelableExtra<T>(string name) where T : class => extras.TryGetValue(name, out var v) ? v as T : null;
+        public int GetIntExtra(string name, int defaultValue) => extras.TryGetValue(name, out var v) ? (int)v : defaultValue;
+    }
+
+    /// <summary>A pending action another app would run; the stand-in runs it when started.</summary>
+    public class IntentSender : Java.Lang.Object
+    {
+        readonly Action action;
+        public IntentSender(Action action) { this.action = action; }
+        public void Send() => action();
+    }
+
+    public abstract class BroadcastReceiver : Java.Lang.Object
+    {
+        public abstract void OnReceive(Context context, Intent intent);
+    }
+}
+
+namespace Android.App
+{
+    public class Activity : Android.Content.Context
+    {
+        public Android.Views.Window Window { get; } = new Android.Views.Window();
+        public virtual void OnCreate() { }
+        public void StartIntentSenderForResult(Android.Content.IntentSender intent, int requestCode, Android.Content.Intent fillInIntent, int flagsMask, int flagsValues, int extraFlags) => intent.Send();
+    }
+}
+
+namespace Android.Companion
+{
+    public class AssociationInfo : Java.Lang.Object { }
+
+    public class AssociationRequest : Java.Lang.Object { }
+
+    /// <summary>
+    /// Stand-in for the companion device chooser: an association request finds the first device
+    /// in range that is not bonded and offers it through an intent sender; starting that sender
+    /// is the user picking it, which bonds the device.
+    /// </summary>
+    public class CompanionDeviceManager : Java.Lang.Object
+    {
+        public void Associate(AssociationRequest request, Callback callback, Java.Lang.Object handler)
+        {
+            var device = Android.Bluetooth.BluetoothAdapter.DefaultAdapter.InRange().FirstOrDefault(d => d.BondState != Android.Bluetooth.Bond.Bonded);
+            if (device == null)
+            {
+                callback.OnFailure(new Java.Lang.String("no device found"));
+                return;
+            }
+            callback.OnDeviceFound(new Android.Content.IntentSender(() => device.CreateBond()));
+        }
+
+        public abstract class Callback : Java.Lang.Object
+        {
+            public virtual void OnAssociationPending(Android.Content.IntentSender intentSender) { }
+            public virtual void OnAssociationCreated(AssociationInfo associationInfo) { }
+            public virtual void OnDeviceFound(Android.Content.IntentSender intentSender) { }
+            public abstract void OnFailure(Java.Lang.ICharSequence error);
+        }
+    }
+}
+
+namespace Android.App
+{
+    /// <summary>The app's process as Android starts it: OnCreate runs before any activity.</summary>
+    public class Application : Android.Content.Context
+    {
+        public virtual void OnCreate() { }
+    }
+}

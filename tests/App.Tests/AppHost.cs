@@ -1,0 +1,86 @@
+using Android.Bluetooth;
+using Android.OS;
+using App.Resources;
+using Com.Android.Billingclient.Api;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace App.Tests;
+
+/// <summary>
+/// Starts the app as the Android host does (looper, application, main activity), with its own
+/// data folder and radio, and hands a test the looper, the radio and a few ways to use the pages.
+/// </summary>
+sealed class AppHost
+{
+    public Looper Looper { get; private set; }
+    public BluetoothAdapter Radio { get; private set; }
+    public string DataFolder { get; private set; }
+
+    public static AppHost Start(Action<BluetoothAdapter> setup = null)
+    {
+        var host = new AppHost { DataFolder = Directory.CreateTempSubdirectory("app-tests").FullName };
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", host.DataFolder);
+        PlayStore.Reset();
+        host.Radio = BluetoothAdapter.DefaultAdapter = new BluetoothAdapter();
+        setup?.Invoke(host.Radio);
+        host.Launch();
+        return host;
+    }
+
+    /// <summary>Starts the app again over the same data folder and radio, as after the app was closed.</summary>
+    public void Restart()
+    {
+        PlayStore.Reset();
+        Launch();
+    }
+
+    void Launch()
+    {
+        Looper = Looper.Prepare();
+        new MainApplication().OnCreate();
+        new PV().OnCreate();
+        Looper.RunPending();
+    }
+
+    public Shell Shell => Shell.Current;
+
+    /// <summary>The page on top: the last modal page, else the Shell's page.</summary>
+    public Page Page => Shell.Navigation.ModalStack.LastOrDefault() ?? Shell.CurrentPage;
+
+    public void Go(string route)
+    {
+        _ = Shell.GoToAsync(route);
+        Looper.RunPending();
+    }
+
+    public void Wait(double seconds) => Looper.Advance(TimeSpan.FromSeconds(seconds));
+
+    public static IEnumerable<T> All<T>(Element root) =>
+        root.GetVisualTreeDescendants().OfType<T>();
+
+    public void Click(Button button)
+    {
+        ((IButtonController)button).SendClicked();
+        Looper.RunPending();
+    }
+
+    public void Press(IButtonController button)
+    {
+        button.SendPressed();
+        Looper.RunPending();
+    }
+
+    public void Release(IButtonController button)
+    {
+        button.SendReleased();
+        Looper.RunPending();
+    }
+
+    /// <summary>A tap on a key: pressed, then released.</summary>
+    public void Tap(IButtonController button)
+    {
+        Press(button);
+        Release(button);
+    }
+}
