@@ -59,9 +59,9 @@ sealed class AppHost
     public static IEnumerable<T> All<T>(Element root) =>
         root.GetVisualTreeDescendants().OfType<T>();
 
-    public void Click(Button button)
+    public void Click(IButtonController button)
     {
-        ((IButtonController)button).SendClicked();
+        button.SendClicked();
         Looper.RunPending();
     }
 

@@ -1,0 +1,96 @@
+using Android.Bluetooth;
+using App.Resources;
+
+namespace App.Tests;
+
+public class DeviceListTests
+{
+    static ImageButton ScanToggle(Page page) => AppHost.All<ImageButton>((Element)Shell.GetTitleView(page)).Single();
+
+    [Fact]
+    public void ListShowsBondedScannedAndConnectedComputers()
+    {
+        BluetoothDevice desk = null, laptop = null;
+        var host = AppHost.Start(radio =>
+        {
+            desk = radio.AddComputer("Desk", "AA:00:00:00:00:01", bonded: true);
+            laptop = radio.AddComputer("Laptop", "AA:00:00:00:00:02");
+        });
+        var page = (DevicePage2)host.Page;
+
+        Assert.Equal(new[] { "Desk" }, page.Devices.Select(d => d.Name));
+        Assert.Equal(Quality.Item2, page.Devices[0].Quality);
+
+        host.Click(ScanToggle(page));
+        Assert.True(host.Radio.IsDiscovering);
+        Assert.Equal(new[] { "Desk", "Laptop" }, page.Devices.Select(d => d.Name));
+
+        host.Click(ScanToggle(page));
+        Assert.False(host.Radio.IsDiscovering);
+
+        laptop.ConnectHid();
+        var connected = page.Devices.Single(d => d.Name == "Laptop");
+        Assert.Equal(Quality.Item3, connected.Quality);
+        Assert.Equal(ConnectionState.Connected, connected.State);
+
+        connected.SendKeyboardReport(new byte[] { 2, 0, 4, 0, 0, 0, 0, 0 });
+        laptop.GetReport(1, 1);
+        Assert.Equal(new byte[] { 2, 0, 4, 0, 0, 0, 0, 0 }, laptop.Replies.Last().Data);
+        Assert.Equal(new byte[] { 2, 0, 4, 0, 0, 0, 0, 0 }, laptop.Reports.Single(r => r.Id == 1).Data);
+    }
+
+    [Fact]
+    public void HidProfileRegistersTheDescriptorAndFollowsTheLink()
+    {
+        BluetoothDevice desk = null;
+        var host = AppHost.Start(radio => desk = radio.AddComputer("Desk", "AA:00:00:00:00:01", bonded: true));
+        var manager = DeviceManagerBase.Instance;
+
+        Assert.True(manager.IsEnabled);
+        Assert.True(manager.IsVisible);
+        Assert.Same(HidConfiguration.HidReportDescriptor, host.Radio.HidProxy.Sdp.Descriptors);
+
+        var device = manager.Devices.Single();
+        var states = new List<Alignment>();
+        device.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(device.j0)) states.Add(device.j0); };
+        device.Connect();
+        Assert.Equal(new[] { Alignment.Item1, Alignment.Item2 }, states);
+        Assert.True(device.LoadLogin);
+
+        manager.Hid.DisconnectDevice(desk);
+        Assert.Equal(new[] { Alignment.Item1, Alignment.Item2, Alignment.Item3, Alignment.Item0 }, states);
+        Assert.False(device.IsConnected);
+        Assert.False(manager.IsVisible);
+    }
+
+    [Fact]
+    public void GetReportAnswersKnownInputReportsAndErrorsOtherwise()
+    {
+        BluetoothDevice desk = null;
+        AppHost.Start(radio => desk = radio.AddComputer("Desk", "AA:00:00:00:00:01", bonded: true));
+        desk.ConnectHid();
+        DeviceManagerBase.Instance.Devices.Single().SendMouseReport(new byte[] { 1, 5, 251, 0 });
+
+        desk.GetReport(1, 2);
+        desk.GetReport(2, 1);
+        desk.GetReport(1, 9);
+
+        Assert.Equal(new byte[] { 1, 5, 251, 0 }, desk.Replies.Single().Data);
+        Assert.Equal(new[] { 3, 2 }, desk.Errors);
+    }
+
+    [Fact]
+    public void WithoutTheHidProfileDevicesUseBluetoothLe()
+    {
+        AppHost.Start(radio =>
+        {
+            radio.HidDeviceSupported = false;
+            radio.AddComputer("Desk", "AA:00:00:00:00:01", bonded: true);
+        });
+        var manager = DeviceManagerBase.Instance;
+
+        Assert.False(manager.IsEnabled);
+        Assert.NotNull(manager.Gatt.C9);
+        Assert.Equal(ConnectionMode.Item1, manager.Devices.Single().ConnectionMode);
+    }
+}
