@@ -46,6 +46,7 @@ namespace Android.Bluetooth
         {
             var device = new BluetoothDevice(this, name, address) { BondState = bonded ? Bond.Bonded : Bond.None };
             lock (inRange) inRange.Add(device);
+            if (IsDiscovering) Context.Broadcast(new Intent(BluetoothDevice.ActionFound).PutExtra(BluetoothDevice.ExtraDevice, device));
             return device;
         }
 
