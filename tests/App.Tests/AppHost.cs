@@ -37,6 +37,8 @@ sealed class AppHost
 
     void Launch()
     {
+        // One app per process on a phone: what an earlier app of this test process registered goes.
+        CommunityToolkit.Mvvm.Messaging.WeakReferenceMessenger.Default.Reset();
         Looper = Looper.Prepare();
         new MainApplication().OnCreate();
         new PV().OnCreate();
@@ -52,6 +54,14 @@ sealed class AppHost
     {
         _ = Shell.GoToAsync(route);
         Looper.RunPending();
+    }
+
+    /// <summary>Taps the device of that name in the device list.</summary>
+    public Page OpenDevice(string name)
+    {
+        AppHost.All<CollectionView>(Shell.CurrentPage).Single().SelectedItem = DeviceManagerBase.Instance.Devices.Single(d => d.Name == name);
+        Looper.RunPending();
+        return Page;
     }
 
     public void Wait(double seconds) => Looper.Advance(TimeSpan.FromSeconds(seconds));
