@@ -28,10 +28,10 @@ sealed class AppHost
         return host;
     }
 
-    /// <summary>Starts the app again over the same data folder and radio, as after the app was closed.</summary>
+    /// <summary>Starts the app again over the same data folder, radio and store, as after the app was closed.</summary>
     public void Restart()
     {
-        PlayStore.Reset();
+        PlayStore.Clients.Clear();
         Launch();
     }
 
