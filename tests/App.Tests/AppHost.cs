@@ -64,6 +64,18 @@ sealed class AppHost
         return Page;
     }
 
+    /// <summary>Pumps the looper until the condition holds, for work a page hands to another thread.</summary>
+    public void RunUntil(Func<bool> condition)
+    {
+        var clock = System.Diagnostics.Stopwatch.StartNew();
+        while (!condition() && clock.ElapsedMilliseconds < 5000)
+        {
+            Thread.Sleep(5);
+            Looper.RunPending();
+        }
+        Assert.True(condition());
+    }
+
     public void Wait(double seconds) => Looper.Advance(TimeSpan.FromSeconds(seconds));
 
     public static IEnumerable<T> All<T>(Element root) =>
