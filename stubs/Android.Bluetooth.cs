@@ -57,8 +57,6 @@ namespace Android.Bluetooth
 
         public ICollection<BluetoothDevice> BondedDevices => InRange().Where(d => d.BondState == Bond.Bonded).ToList();
 
-        public BluetoothDevice GetRemoteDevice(string address) => InRange().FirstOrDefault(d => d.Address == address);
-
         public bool GetProfileProxy(Context context, IBluetoothProfileServiceListener listener, ProfileType profile)
         {
             if (profile != ProfileType.HidDevice || !HidDeviceSupported) return false;
@@ -100,10 +98,7 @@ namespace Android.Bluetooth
     {
         public const string ActionFound = "android.bluetooth.device.action.FOUND";
         public const string ActionBondStateChanged = "android.bluetooth.device.action.BOND_STATE_CHANGED";
-        public const string ActionAclConnected = "android.bluetooth.device.action.ACL_CONNECTED";
-        public const string ActionAclDisconnected = "android.bluetooth.device.action.ACL_DISCONNECTED";
         public const string ExtraDevice = "android.bluetooth.device.extra.DEVICE";
-        public const string ExtraBondState = "android.bluetooth.device.extra.BOND_STATE";
 
         readonly BluetoothAdapter adapter;
 
@@ -143,7 +138,7 @@ namespace Android.Bluetooth
         void SetBond(Bond state)
         {
             BondState = state;
-            Context.Broadcast(new Intent(ActionBondStateChanged).PutExtra(ExtraDevice, this).PutExtra(ExtraBondState, (int)state));
+            Context.Broadcast(new Intent(ActionBondStateChanged).PutExtra(ExtraDevice, this));
         }
 
         /// <summary>The computer pairs with the phone and connects over the HID device profile.</summary>
@@ -345,8 +340,6 @@ namespace Android.Bluetooth
             device.Reports.Add((0, characteristic.Value.ToArray()));
             return true;
         }
-
-        public void Close() => services.Clear();
     }
 
     public abstract class BluetoothGattServerCallback : Java.Lang.Object

@@ -26,11 +26,6 @@ namespace Android.Content
             lock (receivers) receivers.Add((this, receiver, filter));
         }
 
-        public void UnregisterReceiver(BroadcastReceiver receiver)
-        {
-            lock (receivers) receivers.RemoveAll(r => r.receiver == receiver);
-        }
-
         /// <summary>A system broadcast: each receiver registered for the action gets it at once.</summary>
         public static void Broadcast(Intent intent)
         {
@@ -53,7 +48,6 @@ namespace Android.Content
         public string Action { get; }
         public Intent PutExtra(string name, object value) { extras[name] = value; return this; }
         public T GetParcelableExtra<T>(string name) where T : class => extras.TryGetValue(name, out var v) ? v as T : null;
-        public int GetIntExtra(string name, int defaultValue) => extras.TryGetValue(name, out var v) ? (int)v : defaultValue;
     }
 
     /// <summary>A pending action another app would run; the stand-in runs it when started.</summary>

@@ -25,7 +25,6 @@ public class DeviceManagerBase : IIntentReceiver
         var filter = new IntentFilter();
         filter.AddAction(BluetoothDevice.ActionFound);
         filter.AddAction(BluetoothDevice.ActionBondStateChanged);
-        filter.AddAction(BluetoothDevice.ActionAclConnected);
         PV.Instance.RegisterReceiver(new ReceiverForwarder(this), filter);
         Gatt = new GattPeer(this);
         Hid = new HidDeviceManager(this);
@@ -84,7 +83,7 @@ public class DeviceManagerBase : IIntentReceiver
         Devices.FirstOrDefault(d => d.DeviceId == name) ?? Devices.FirstOrDefault(d => d.Name == name);
 
     /// <summary>
-    /// Hands the callback each computer that bonds or connects from now on. On Android 8 and later
+    /// Hands the callback each computer that bonds, or connects over Bluetooth LE, from now on. On Android 8 and later
     /// the system's companion chooser is opened too, so the user can pick a computer near by.
     /// </summary>
     public void Subscribe(Action<DiscoveredDevice> callback)
@@ -136,7 +135,7 @@ public class DeviceManagerBase : IIntentReceiver
         else PV.Instance.Window.ClearFlags(WindowManagerFlags.KeepScreenOn);
     }
 
-    /// <summary>Bluetooth broadcasts: a device found by a scan, a bond that changed, a link that opened.</summary>
+    /// <summary>Bluetooth broadcasts: a device found by a scan, a bond that changed.</summary>
     public void OnReceive(Context context, Intent intent)
     {
         var device = intent.GetParcelableExtra<BluetoothDevice>(BluetoothDevice.ExtraDevice);
@@ -154,9 +153,6 @@ public class DeviceManagerBase : IIntentReceiver
                 {
                     discovered.zt &= ~Quality.Item2;
                 }
-                break;
-            case BluetoothDevice.ActionAclConnected:
-                Notify(discovered);
                 break;
         }
     }

@@ -93,4 +93,20 @@ public class DeviceListTests
         Assert.NotNull(manager.Gatt.C9);
         Assert.Equal(ConnectionMode.Item1, manager.Devices.Single().ConnectionMode);
     }
+
+    [Fact]
+    public void VisitsAreCountedAcrossStartsAndResetTheListAfterTwoDays()
+    {
+        var host = AppHost.Start();
+        host.Restart();
+        var settings = DataSourceRegistry.Instance;
+        Assert.Equal(2, settings.DeviceListPageInvokCount);
+
+        settings.DeviceListPageInvokCount = 5;
+        settings.DeviceListPageFirstTimeDilayInvokHappendBefor = DateTime.Now.AddDays(-3).Ticks.ToString();
+        host.Restart();
+        settings = DataSourceRegistry.Instance;
+        Assert.Equal(0, settings.DeviceListPageInvokCount);
+        Assert.True(new DateTime(long.Parse(settings.DeviceListPageFirstTimeDilayInvokHappendBefor)) > DateTime.Now.AddMinutes(-1));
+    }
 }
