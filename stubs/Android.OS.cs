@@ -9,8 +9,8 @@ namespace Android.OS
     {
         public static class VERSION
         {
-            /// <summary>The Android version the stand-in reports; a test may set an older one.</summary>
-            public static BuildVersionCodes SdkInt { get; set; } = BuildVersionCodes.Tiramisu;
+            /// <summary>The Android version the stand-in reports.</summary>
+            public static BuildVersionCodes SdkInt { get; } = BuildVersionCodes.Tiramisu;
         }
     }
 }

@@ -11,7 +11,6 @@ namespace Android.Hardware
 
     public sealed class SensorEvent
     {
-        public int Type { get; init; }
         public IList<float> Values { get; init; }
     }
 
@@ -35,7 +34,7 @@ namespace Android.Hardware
         {
             List<ISensorEventListener> targets;
             lock (listeners) targets = listeners.Where(l => l.type == type).Select(l => l.listener).ToList();
-            foreach (var listener in targets) listener.OnSensorChanged(new SensorEvent { Type = type, Values = values });
+            foreach (var listener in targets) listener.OnSensorChanged(new SensorEvent { Values = values });
         }
     }
 }
@@ -76,13 +75,11 @@ namespace Google.Android.Material.Snackbar
         Action action;
         public static Snackbar Current { get; private set; }
         public string Text { get; private set; }
-        public string ActionText { get; private set; }
 
         public static Snackbar Make(global::Android.App.Activity activity, string text, int duration) => new Snackbar { Text = text };
 
         public Snackbar SetAction(string text, Action action)
         {
-            ActionText = text;
             this.action = action;
             return this;
         }

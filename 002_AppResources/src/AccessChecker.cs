@@ -15,7 +15,7 @@ public class JsonRecord
 
     public JsonRecord(JObject entry) { this.entry = entry; }
 
-    public T Get<T>(o7Property property) => entry.Value<T>(PropertyNames.ts(property));
+    T Get<T>(o7Property property) => entry.Value<T>(PropertyNames.ts(property));
 
     public int Index => Get<int>(o7Property.Item1);
     public string Name => Get<string>(o7Property.Item2);

@@ -14,9 +14,7 @@ public class ConnectDevicePage : ContentPage, IEventSink
         this.ready = ready;
         steps.Children.Add(new ReconnectDeviceHeaderControl());
         Content = new ScrollView { Content = steps };
-        if (device.LoadLogin)
-            Dispatcher.Dispatch(() => Handle(device));
-        else if (device.ConnectionMode == ConnectionMode.Item1 || !DeviceManagerBase.Instance.IsEnabled)
+        if (device.ConnectionMode == ConnectionMode.Item1 || !DeviceManagerBase.Instance.IsEnabled)
             steps.Children.Add(new LegacyDeviceConnectControl(this, false, device.Alias));
         else
             steps.Children.Add(new NormalDeviceConnectControl(this, false, device.Alias, device));

@@ -17,18 +17,16 @@ public class PV : Android.App.Activity, IDialogHandler
 
     internal BillingManager Billing { get; private set; }
 
-    public Microsoft.Maui.Controls.Window MainWindow { get; private set; }
-
     public override void OnCreate()
     {
         Instance = this;
         new DeviceManagerBase();
         Billing = new BillingManager(this);
         var app = (IApplication)MainApplication.Current.MauiApp.Services.GetService(typeof(IApplication));
-        MainWindow = (Microsoft.Maui.Controls.Window)app.CreateWindow(null);
-        ((IWindow)MainWindow).Activated();
+        var window = (Microsoft.Maui.Controls.Window)app.CreateWindow(null);
+        ((IWindow)window).Activated();
         // The platform's part: each section's page is made, so the one shown appears.
-        foreach (var content in ((Shell)MainWindow.Page).Items.SelectMany(i => i.Items).SelectMany(s => s.Items))
+        foreach (var content in ((Shell)window.Page).Items.SelectMany(i => i.Items).SelectMany(s => s.Items))
         {
             var page = content.ContentTemplate.CreateContent();
             content.ContentTemplate = new DataTemplate(() => page);

@@ -76,6 +76,16 @@ sealed class AppHost
         Assert.True(condition());
     }
 
+    /// <summary>Switches the device page to its keyboard.</summary>
+    public KeyboardControl ShowKeyboard(Page page)
+    {
+        Click(All<ImageButton>((Element)Shell.GetTitleView(page)).ElementAt(1));
+        return All<KeyboardControl>(page).Single();
+    }
+
+    public static ImageButton Key(KeyboardControl keyboard, KeyCode code) =>
+        All<ImageButton>(keyboard).First(b => ((KeyCell)b.CommandParameter).Code == code);
+
     public void Wait(double seconds) => Looper.Advance(TimeSpan.FromSeconds(seconds));
 
     public static IEnumerable<T> All<T>(Element root) =>

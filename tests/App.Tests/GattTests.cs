@@ -28,8 +28,7 @@ public class GattTests
         old.WriteDescriptor(Report, ClientConfiguration, new byte[] { 1, 0 });
 
         var page = host.OpenDevice("Old");
-        host.Click(AppHost.All<ImageButton>((Element)Shell.GetTitleView(page)).ElementAt(1));
-        var up = AppHost.All<ImageButton>(AppHost.All<KeyboardControl>(page).Single()).First(b => ((KeyCell)b.CommandParameter).Code == KeyCode.Item82);
+        var up = AppHost.Key(host.ShowKeyboard(page), KeyCode.Item82);
         host.Tap(up);
         Assert.Equal(new[] { new byte[] { 0, 0, 82, 0, 0, 0, 0, 0 }, new byte[8] }, old.Reports.Select(r => r.Data));
 

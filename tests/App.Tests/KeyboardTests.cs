@@ -17,13 +17,12 @@ public class KeyboardTests
         desk.ConnectHid();
         if (bought) PlayStore.RecordPurchase("hid.keyboard");
         var page = host.OpenDevice("Desk");
-        host.Click(AppHost.All<ImageButton>((Element)Shell.GetTitleView(page)).ElementAt(1));
-        keyboard = AppHost.All<KeyboardControl>(page).Single();
+        keyboard = host.ShowKeyboard(page);
         Assert.True(keyboard.IsVisible);
         desk.Reports.Clear();
     }
 
-    ImageButton Key(KeyCode code) => AppHost.All<ImageButton>(keyboard).First(b => ((KeyCell)b.CommandParameter).Code == code);
+    ImageButton Key(KeyCode code) => AppHost.Key(keyboard, code);
 
     List<byte[]> Sent(int id = 1) => desk.Reports.Where(r => r.Id == id).Select(r => r.Data).ToList();
 

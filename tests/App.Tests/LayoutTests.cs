@@ -101,8 +101,7 @@ public class LayoutTests
         desk.ConnectHid();
         DeviceManagerBase.Instance.Devices.Single().I9.dH = layout.Id;
         var page = host.OpenDevice("Desk");
-        host.Click(AppHost.All<ImageButton>((Element)Shell.GetTitleView(page)).ElementAt(1));
-        host.Tap(AppHost.All<ImageButton>(AppHost.All<KeyboardControl>(page).Single()).First());
+        host.Tap(AppHost.All<ImageButton>(host.ShowKeyboard(page)).First());
         Assert.Equal(new byte[] { 0, 0, 20, 0, 0, 0, 0, 0 }, desk.Reports[^2].Data);
     }
 }

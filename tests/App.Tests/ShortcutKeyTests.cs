@@ -35,8 +35,7 @@ public class ShortcutKeyTests
         DataSourceRegistry.Instance.GetLayout("1").Blocks[0].Rows[4].Keys.Single(k => k.Code == KeyCode.Item254).Macro = shortcut.id;
         PlayStore.RecordPurchase("hid.keyboard");
         var device = host.OpenDevice("Desk");
-        host.Click(AppHost.All<ImageButton>((Element)Shell.GetTitleView(device)).ElementAt(1));
-        host.Tap(AppHost.All<ImageButton>(AppHost.All<KeyboardControl>(device).Single()).Single(b => ((KeyCell)b.CommandParameter).Code == KeyCode.Item254));
+        host.Tap(AppHost.Key(host.ShowKeyboard(device), KeyCode.Item254));
         Assert.Equal(new byte[] { 1, 0, 6, 0, 0, 0, 0, 0 }, desk.Reports[^2].Data);
 
         shortcut.dY.Execute(shortcut);
