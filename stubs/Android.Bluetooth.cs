@@ -8,13 +8,13 @@ using Java.Util;
 
 namespace Android.Bluetooth
 {
-    public enum ProfileType { Gatt = 7, GattServer = 8, HidDevice = 19 }
+    public enum ProfileType { HidDevice = 19 }
     public enum ProfileState { Disconnected = 0, Connecting = 1, Connected = 2, Disconnecting = 3 }
     public enum Bond { None = 10, Bonding = 11, Bonded = 12 }
-    public enum GattStatus { Success = 0, Failure = 257 }
-    public enum HidDeviceAppQosSettingsServiceType { NoTraffic = 0, BestEffort = 1, Guaranteed = 2 }
+    public enum GattStatus { Success = 0 }
+    public enum HidDeviceAppQosSettingsServiceType { BestEffort = 1 }
     public enum GattServiceType { Primary = 0 }
-    [Flags] public enum GattProperty { Read = 2, Write = 8, Notify = 16 }
+    [Flags] public enum GattProperty { Read = 2, Notify = 16 }
     [Flags] public enum GattPermission { Read = 1, Write = 16 }
 
     public interface IBluetoothProfile : Android.Runtime.IJavaObject { }
@@ -32,9 +32,9 @@ namespace Android.Bluetooth
         /// <summary>The phone's radio; a test may start over with a new one.</summary>
         public static BluetoothAdapter DefaultAdapter { get; set; } = new BluetoothAdapter();
 
-        public string Name { get; set; } = "Phone";
-        public string Address { get; set; } = "02:00:00:00:00:01";
-        public bool IsEnabled { get; set; } = true;
+        public string Name { get; } = "Phone";
+        public string Address { get; } = "02:00:00:00:00:01";
+        public bool IsEnabled { get; } = true;
         public bool IsDiscovering { get; private set; }
         /// <summary>Whether this phone offers the HID device profile.</summary>
         public bool HidDeviceSupported { get; set; } = true;
@@ -183,10 +183,8 @@ namespace Android.Bluetooth
     {
         public BluetoothHidDeviceAppSdpSettings(string name, string description, string provider, sbyte subclass, byte[] descriptors)
         {
-            Name = name;
             Descriptors = descriptors;
         }
-        public string Name { get; }
         public byte[] Descriptors { get; }
     }
 
@@ -274,8 +272,7 @@ namespace Android.Bluetooth
 
     public class BluetoothGattService : Java.Lang.Object
     {
-        public BluetoothGattService(UUID uuid, GattServiceType type) { Uuid = uuid; }
-        public UUID Uuid { get; }
+        public BluetoothGattService(UUID uuid, GattServiceType type) { }
         public List<BluetoothGattCharacteristic> Characteristics { get; } = new();
         public bool AddCharacteristic(BluetoothGattCharacteristic characteristic)
         {

@@ -1,9 +1,10 @@
 // Stand-in for the Android OS classes the app touches (Android.App, Android.Content, Android.OS,
 // Android.Companion). There is no Android here: broadcasts are handed to the registered receivers
-// at once, and an intent sender runs the action it was made with.
+// at once, and an intent sender runs the screen it was made with and hands its answer back to the
+// activity that started it.
 namespace Android.OS
 {
-    public enum BuildVersionCodes { O = 26, P = 28, S = 31, Tiramisu = 33 }
+    public enum BuildVersionCodes { O = 26, P = 28, Tiramisu = 33 }
 
     public static class Build
     {
@@ -44,18 +45,19 @@ namespace Android.Content
     public class Intent
     {
         readonly Dictionary<string, object> extras = new();
+        public Intent() { }
         public Intent(string action) { Action = action; }
         public string Action { get; }
         public Intent PutExtra(string name, object value) { extras[name] = value; return this; }
         public T GetParcelableExtra<T>(string name) where T : class => extras.TryGetValue(name, out var v) ? v as T : null;
     }
 
-    /// <summary>A pending action another app would run; the stand-in runs it when started.</summary>
+    /// <summary>A pending screen of another app; the stand-in runs it when started and answers its result.</summary>
     public class IntentSender : Java.Lang.Object
     {
-        readonly Action action;
-        public IntentSender(Action action) { this.action = action; }
-        public void Send() => action();
+        readonly Func<Intent> screen;
+        public IntentSender(Func<Intent> screen) { this.screen = screen; }
+        public Intent Send() => screen();
     }
 
     public abstract class BroadcastReceiver : Java.Lang.Object
@@ -70,8 +72,18 @@ namespace Android.App
     {
         public Android.Views.Window Window { get; } = new Android.Views.Window();
         public virtual void OnCreate() { }
-        public void StartIntentSenderForResult(Android.Content.IntentSender intent, int requestCode, Android.Content.Intent fillInIntent, int flagsMask, int flagsValues, int extraFlags) => intent.Send();
+
+        /// <summary>Runs the other app's screen; what it answers comes back through OnActivityResult, Canceled when nothing.</summary>
+        public void StartIntentSenderForResult(Android.Content.IntentSender intent, int requestCode, Android.Content.Intent fillInIntent, int flagsMask, int flagsValues, int extraFlags)
+        {
+            var data = intent.Send();
+            OnActivityResult(requestCode, data == null ? Result.Canceled : Result.Ok, data);
+        }
+
+        protected virtual void OnActivityResult(int requestCode, Result resultCode, Android.Content.Intent data) { }
     }
+
+    public enum Result { Canceled = 0, Ok = -1 }
 }
 
 namespace Android.Companion
@@ -83,10 +95,12 @@ namespace Android.Companion
     /// <summary>
     /// Stand-in for the companion device chooser: an association request finds the first device
     /// in range that is not bonded and offers it through an intent sender; starting that sender
-    /// is the user picking it, which bonds the device.
+    /// is the user picking it, and the sender answers the device under ExtraDevice.
     /// </summary>
     public class CompanionDeviceManager : Java.Lang.Object
     {
+        public const string ExtraDevice = "android.companion.extra.DEVICE";
+
         public void Associate(AssociationRequest request, Callback callback, Java.Lang.Object handler)
         {
             var device = Android.Bluetooth.BluetoothAdapter.DefaultAdapter.InRange().FirstOrDefault(d => d.BondState != Android.Bluetooth.Bond.Bonded);
@@ -95,7 +109,7 @@ namespace Android.Companion
                 callback.OnFailure(new Java.Lang.String("no device found"));
                 return;
             }
-            callback.OnDeviceFound(new Android.Content.IntentSender(() => device.CreateBond()));
+            callback.OnDeviceFound(new Android.Content.IntentSender(() => new Android.Content.Intent().PutExtra(ExtraDevice, device)));
         }
 
         public abstract class Callback : Java.Lang.Object

@@ -5,9 +5,8 @@ namespace Android.Runtime
     [AttributeUsage(AttributeTargets.All, AllowMultiple = false)]
     public sealed class RegisterAttribute : Attribute
     {
-        public RegisterAttribute(string name) { Name = name; }
+        public RegisterAttribute(string name) { }
         public RegisterAttribute(string name, string signature, string connector) : this(name) { }
-        public string Name { get; }
         public bool DoNotGenerateAcw { get; set; }
     }
 
@@ -16,7 +15,7 @@ namespace Android.Runtime
         IntPtr Handle { get; }
     }
 
-    public enum JniHandleOwnership { DoNotTransfer = 0, TransferLocalRef = 1, TransferGlobalRef = 2 }
+    public enum JniHandleOwnership { DoNotTransfer = 0, TransferLocalRef = 1 }
 
     /// <summary>A stand-in Java object: the value each method id answers.</summary>
     public sealed class JavaPeer

@@ -6,8 +6,8 @@ using Android.Runtime;
 
 namespace Com.Android.Billingclient.Api
 {
-    public enum BillingResponseCode { Ok = 0, UserCancelled = 1, ServiceUnavailable = 2, ItemUnavailable = 4, Error = 6 }
-    public enum PurchaseState { UnspecifiedState = 0, Purchased = 1, Pending = 2 }
+    public enum BillingResponseCode { Ok = 0, UserCancelled = 1 }
+    public enum PurchaseState { UnspecifiedState = 0, Purchased = 1 }
 
     public sealed class BillingResult : Java.Lang.Object
     {

@@ -1,8 +1,7 @@
-// Stand-in for Java's runtime and the JNI bridge of .NET for Android (Java.Lang, Java.Interop,
-// Android.Runtime). There is no Java VM here: a table keeps stand-in Java objects behind handles,
-// so that a binding's getters (ProductDetails.cs) read what the stand-in that made the object
-// put into it.
-using System.Collections;
+// Stand-in for Java's runtime as .NET for Android binds it (Java.Lang, Java.Interop, Java.Util's
+// UUID and Java.Util.Concurrent's executors). There is no Java VM here: the JNI table of
+// Android.Runtime.cs keeps stand-in Java objects behind handles, so that a binding's getters
+// (ProductDetails.cs) read what the stand-in that made the object put into it.
 using System.Reflection;
 
 namespace Java.Interop
@@ -66,9 +65,8 @@ namespace Java.Interop
 
 namespace Java.Lang
 {
-    public interface ICharSequence : IEnumerable<char>
+    public interface ICharSequence
     {
-        int Length();
         string ToString();
     }
 
@@ -76,10 +74,7 @@ namespace Java.Lang
     {
         readonly string value;
         public String(string value) { this.value = value; }
-        public int Length() => value.Length;
         public override string ToString() => value;
-        public IEnumerator<char> GetEnumerator() => value.GetEnumerator();
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
     public class Class : Object

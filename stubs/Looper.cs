@@ -1,7 +1,9 @@
 // Stand-in for Android's main looper, handed to MAUI as its dispatcher (MAUI on plain net10.0
-// has no platform). Work posted to it, timers and awaits that resume on it run on the thread that
-// pumps it, in time order. Time is its own: Run lets it follow the real clock (the example), and
-// Advance steps it at once (a test), so a 120-second countdown needs no real wait.
+// has no platform), and for the Android platform's sizes of the named font sizes that the XAML
+// uses (Small, Medium, Large, Title). Work posted to the looper, timers and awaits that resume on
+// it run on the thread that pumps it, in time order. Time is its own: Run lets it follow the real
+// clock (the example), and Advance steps it at once (a test), so a 120-second countdown needs no
+// real wait.
 using Microsoft.Maui.Dispatching;
 
 namespace Android.OS
@@ -12,8 +14,6 @@ namespace Android.OS
         long order;
         Thread thread;
 
-        public static Looper MainLooper { get; private set; }
-
         /// <summary>What the work it ran threw, oldest first.</summary>
         public List<Exception> Errors { get; } = new();
 
@@ -23,11 +23,11 @@ namespace Android.OS
         /// <summary>Makes a new main looper for the calling thread and hands it to MAUI.</summary>
         public static Looper Prepare()
         {
-            MainLooper = new Looper { thread = Thread.CurrentThread };
-            SetSynchronizationContext(MainLooper);
-            DispatcherProvider.SetCurrent(MainLooper);
+            var looper = new Looper { thread = Thread.CurrentThread };
+            SetSynchronizationContext(looper);
+            DispatcherProvider.SetCurrent(looper);
             Microsoft.Maui.Controls.DependencyService.Register<Microsoft.Maui.Controls.Internals.IFontNamedSizeService, FontSizes>();
-            return MainLooper;
+            return looper;
         }
 
         /// <summary>Android's sizes for MAUI's named font sizes, a service of MAUI's Android platform.</summary>
@@ -35,12 +35,9 @@ namespace Android.OS
         {
             public double GetNamedSize(Microsoft.Maui.Controls.NamedSize size, Type targetElementType, bool useOldSizes) => size switch
             {
-                Microsoft.Maui.Controls.NamedSize.Micro => 10,
-                Microsoft.Maui.Controls.NamedSize.Caption => 12,
                 Microsoft.Maui.Controls.NamedSize.Medium => 17,
                 Microsoft.Maui.Controls.NamedSize.Large => 22,
                 Microsoft.Maui.Controls.NamedSize.Title => 24,
-                Microsoft.Maui.Controls.NamedSize.Header => 96,
                 _ => 14,
             };
         }

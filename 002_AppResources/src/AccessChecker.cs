@@ -49,10 +49,4 @@ public static class AccessChecker
     {
         lock (entries) return entries.TryGetValue((int)product, out var entry) && entry.Bought;
     }
-
-    /// <summary>Forgets every entry, as at a fresh start of the app.</summary>
-    internal static void Clear()
-    {
-        lock (entries) entries.Clear();
-    }
 }

@@ -5,11 +5,13 @@ using Google.Android.Material.Snackbar;
 namespace App.Resources;
 
 /// <summary>
-/// The main activity. As it is created it starts the device manager and the billing manager and
-/// opens the app's window (the Shell).
+/// The main activity. As it is created it starts the device manager and the billing manager,
+/// before MAUI opens the app's window (the Shell) whose pages use them.
 /// </summary>
-public class PV : Android.App.Activity, IDialogHandler
+public class PV : MauiAppCompatActivity, IDialogHandler
 {
+    const int SelectDeviceRequestCode = 0;
+
     public static PV Instance { get; private set; }
 
     /// <summary>The phone's Bluetooth adapter.</summary>
@@ -22,16 +24,14 @@ public class PV : Android.App.Activity, IDialogHandler
         Instance = this;
         new DeviceManagerBase();
         Billing = new BillingManager(this);
-        var app = (IApplication)MainApplication.Current.MauiApp.Services.GetService(typeof(IApplication));
-        var window = (Microsoft.Maui.Controls.Window)app.CreateWindow(null);
-        ((IWindow)window).Activated();
-        // The platform's part: each section's page is made, so the one shown appears.
-        foreach (var content in ((Shell)window.Page).Items.SelectMany(i => i.Items).SelectMany(s => s.Items))
-        {
-            var page = content.ContentTemplate.CreateContent();
-            content.ContentTemplate = new DataTemplate(() => page);
-            ((IShellContentController)content).GetOrCreateContent();
-        }
+        base.OnCreate();
+    }
+
+    /// <summary>The companion chooser's answer: the computer the user picked is bonded.</summary>
+    protected override void OnActivityResult(int requestCode, Android.App.Result resultCode, Intent data)
+    {
+        if (requestCode == SelectDeviceRequestCode && resultCode == Android.App.Result.Ok)
+            data.GetParcelableExtra<BluetoothDevice>(Android.Companion.CompanionDeviceManager.ExtraDevice)?.CreateBond();
     }
 
     /// <summary>
@@ -44,7 +44,7 @@ public class PV : Android.App.Activity, IDialogHandler
             if (kind == ViewState.Item1) Shell.Current?.GoToAsync("//addon");
         }).Show();
 
-    void IDialogHandler.Dispatch(IntentSender intentSender) => StartIntentSenderForResult(intentSender, 0, null, 0, 0, 0);
+    void IDialogHandler.Dispatch(IntentSender intentSender) => StartIntentSenderForResult(intentSender, SelectDeviceRequestCode, null, 0, 0, 0);
 
     void IDialogHandler.Show(Java.Lang.ICharSequence text) => ShowDialog(text.ToString(), Direction.ItemMinus1, "OK", ViewState.Item2);
 }

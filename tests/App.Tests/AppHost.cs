@@ -40,6 +40,7 @@ sealed class AppHost
         // One app per process on a phone: what an earlier app of this test process registered goes.
         CommunityToolkit.Mvvm.Messaging.WeakReferenceMessenger.Default.Reset();
         Looper = Looper.Prepare();
+        DataSourceRegistry.Load();
         new MainApplication().OnCreate();
         new PV().OnCreate();
         Looper.RunPending();
