@@ -6,17 +6,19 @@ namespace App.Resources;
 /// goes back.
 /// </summary>
 [QueryProperty(nameof(pm), nameof(pm))]
-public class KeyPickerPage : ContentPage
+[XamlCompilation(XamlCompilationOptions.Compile)]
+public partial class KeyPickerPage : ContentPage
 {
     string owner;
     int slot;
 
     public KeyPickerPage()
     {
-        var list = new CollectionView { ItemsSource = Enum.GetValues<KeyCode>(), SelectionMode = SelectionMode.Single };
-        list.SelectionChanged += OnPicked;
-        Content = list;
+        InitializeComponent();
+        BindingContext = this;
     }
+
+    public KeyCode[] Codes { get; } = Enum.GetValues<KeyCode>();
 
     public string pm
     {

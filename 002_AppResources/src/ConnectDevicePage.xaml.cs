@@ -4,16 +4,15 @@ namespace App.Resources;
 /// Connects a device the app knows again, shown modally by DevicePage while the device is not
 /// ready; the callback runs once it is.
 /// </summary>
-public class ConnectDevicePage : ContentPage, IEventSink
+[XamlCompilation(XamlCompilationOptions.Compile)]
+public partial class ConnectDevicePage : ContentPage, IEventSink
 {
     readonly Func<Task> ready;
-    readonly VerticalStackLayout steps = new();
 
     public ConnectDevicePage(DiscoveredDevice device, Func<Task> ready)
     {
+        InitializeComponent();
         this.ready = ready;
-        steps.Children.Add(new ReconnectDeviceHeaderControl());
-        Content = new ScrollView { Content = steps };
         if (device.ConnectionMode == ConnectionMode.Item1 || !DeviceManagerBase.Instance.IsEnabled)
             steps.Children.Add(new LegacyDeviceConnectControl(this, false, device.Alias));
         else

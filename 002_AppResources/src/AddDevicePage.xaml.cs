@@ -4,22 +4,24 @@ namespace App.Resources;
 /// The add-device wizard, shown modally: AddDeviceHeaderControl is the first step and each step
 /// adds the next one below it. The page is the sink the last step hands the ready device to.
 /// </summary>
-public class AddDevicePage : ContentPage, IEventSink
+[XamlCompilation(XamlCompilationOptions.Compile)]
+public partial class AddDevicePage : ContentPage, IEventSink
 {
     readonly Func<DiscoveredDevice, Task> added;
-    readonly VerticalStackLayout steps = new();
+    readonly Func<Task> cancelled;
 
     public AddDevicePage(Func<DiscoveredDevice, Task> added, Func<Task> cancelled)
     {
+        InitializeComponent();
         this.added = added;
+        this.cancelled = cancelled;
         steps.Children.Add(new AddDeviceHeaderControl(this, true));
-        var cancel = new Button { Text = "Cancel" };
-        cancel.Clicked += async (sender, e) =>
-        {
-            StopSteps(steps);
-            await cancelled();
-        };
-        Content = new ScrollView { Content = new VerticalStackLayout { steps, cancel } };
+    }
+
+    async void OnCancelClicked(object sender, EventArgs e)
+    {
+        StopSteps(steps);
+        await cancelled();
     }
 
     /// <summary>Ends the timers of every step.</summary>
