@@ -33,6 +33,20 @@ public class DataSourceRegistry
         return Instance = registry;
     }
 
+    static readonly Lazy<Dictionary<KeyCode, string>> labels = new(() =>
+    {
+        var labels = new Dictionary<KeyCode, string>();
+        foreach (var key in BuiltIn().Blocks.SelectMany(b => b.Rows).SelectMany(r => r.Keys))
+        {
+            if (key.Texts.TryGetValue(6, out var text)) labels.TryAdd(key.Code, text);
+            if (key.Key(18) is KeyCode fn && key.Texts.TryGetValue(8, out var fnText)) labels.TryAdd(fn, fnText);
+        }
+        return labels;
+    });
+
+    /// <summary>The label the built-in layout "1" gives a key code, or null when it gives none.</summary>
+    public static string Label(KeyCode code) => labels.Value.GetValueOrDefault(code);
+
     static KeyboardLayout BuiltIn()
     {
         using var stream = typeof(DataSourceRegistry).Assembly.GetManifestResourceStream("keyboard_1.json");

@@ -20,8 +20,10 @@ public class KeySlots : ObservableBase
         OnPropertyChanged(nameof(vp));
     }
 
-    /// <summary>Key faces name images that are shipped with the app: "k" and the key code.</summary>
-    protected static ImageSource CodeFace(KeyCode code, string suffix = "") => ImageSource.FromFile($"k{(int)code}{suffix}.png");
+    /// <summary>A code's face: the label layout "1" gives the code, else blank.</summary>
+    protected static ImageSource CodeFace(KeyCode code) => DataSourceRegistry.Label(code) is string label ? TextFace(label) : null;
+
+    protected static ImageSource TextFace(string text) => new FontImageSource { Glyph = text, Color = Colors.Black };
 
     [JsonIgnore]
     public virtual ImageSource[] vp
@@ -66,21 +68,27 @@ public class KeyCell : KeySlots
     [JsonIgnore] public ImageSource Fn => FnImage;
     [JsonIgnore] public ImageSource FnShift => FnShiftImage;
 
-    /// <summary>A face is the slot's image when one is set, else its text, else the image of its code.</summary>
+    /// <summary>
+    /// A face is the slot's image when one is set, else its text. A state with neither shows the
+    /// plainer state's face, as its code falls back to the plainer code, unless it sends a code of
+    /// its own: then that code's face.
+    /// </summary>
     ImageSource Face(int slot)
     {
         if (Images.TryGetValue(slot, out var image) && !string.IsNullOrEmpty(image))
             return ImageSource.FromFile(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), image));
         if (Texts.TryGetValue(slot, out var text) && !string.IsNullOrEmpty(text))
-            return new FontImageSource { Glyph = text, Color = Colors.Black };
+            return TextFace(text);
         return slot switch
         {
             6 => CodeFace(Code),
-            7 => CodeFace(ShiftCode, "s"),
-            8 => CodeFace(FnCode),
-            _ => CodeFace(FnShiftCode, "s"),
+            7 => Plainer(ShiftCode, Code, 6),
+            8 => Plainer(FnCode, Code, 6),
+            _ => Key(18) != null ? Plainer(FnShiftCode, FnCode, 8) : Plainer(FnShiftCode, ShiftCode, 7),
         };
     }
+
+    ImageSource Plainer(KeyCode code, KeyCode plainerCode, int plainerSlot) => code == plainerCode ? Face(plainerSlot) : CodeFace(code);
 
     [JsonIgnore]
     public override ImageSource[] vp

@@ -184,3 +184,17 @@ internal class IntToBrushConverter : IValueConverter
                 throw new NotSupportedException();
         }
 }
+
+// 键码转标签
+internal class KeyLabelConverter : IValueConverter
+{
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+                // The label the built-in layout gives the code; null (blank) when it gives none.
+                return DataSourceRegistry.Label((KeyCode)value);
+        }
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+                throw new NotSupportedException();
+        }
+}

@@ -53,18 +53,22 @@ public class KeyboardTests
     }
 
     [Fact]
-    public void FirstBlockIsLockedUntilTheKeyboardIsBought()
+    public void FirstBlockIsLockedUntilTheKeyboardIsBoughtWhileTheMainBlockTypes()
     {
         Open(bought: false);
 
-        host.Press(Key(KeyCode.Item4));
+        host.Press(Key(KeyCode.Item58));
         Assert.Equal("[67]", Snackbar.Current.Text);
         Assert.Empty(desk.Reports);
-        host.Release(Key(KeyCode.Item4));
+        host.Release(Key(KeyCode.Item58));
 
-        host.Tap(Key(KeyCode.Item82));
-        Assert.Equal(new byte[] { 0, 0, 82, 0, 0, 0, 0, 0 }, Sent()[^2]);
-        Assert.DoesNotContain(Sent(), r => r.Contains((byte)4));
+        host.Press(Key(KeyCode.Item225));
+        Assert.Equal(new[] { "H", "!" }, new[] { KeyCode.Item11, KeyCode.Item30 }.Select(c => ((FontImageSource)Key(c).Source).Glyph));
+        host.Tap(Key(KeyCode.Item11));
+        host.Release(Key(KeyCode.Item225));
+        foreach (var code in new[] { KeyCode.Item12, KeyCode.Item44, KeyCode.Item31 }) host.Tap(Key(code));
+        Assert.Equal(new[] { (2, 11), (0, 12), (0, 44), (0, 31) }, Sent().Where(r => r[2] != 0).Select(r => ((int)r[0], (int)r[2])));
+        Assert.DoesNotContain(Sent(), r => r.Contains((byte)58));
     }
 
     [Fact]

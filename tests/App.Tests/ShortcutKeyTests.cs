@@ -32,7 +32,7 @@ public class ShortcutKeyTests
         var shortcut = DataSourceRegistry.Instance.Lc.Single();
         Assert.Equal("Copy", shortcut.tpZ);
         desk.ConnectHid();
-        DataSourceRegistry.Instance.GetLayout("1").Blocks[0].Rows[4].Keys.Single(k => k.Code == KeyCode.Item254).Macro = shortcut.id;
+        DataSourceRegistry.Instance.GetLayout("1").Blocks[1].Rows[4].Keys.Single(k => k.Code == KeyCode.Item254).Macro = shortcut.id;
         PlayStore.RecordPurchase("hid.keyboard");
         var device = host.OpenDevice("Desk");
         host.Tap(AppHost.Key(host.ShowKeyboard(device), KeyCode.Item254));
