@@ -27,6 +27,7 @@ public class DiscoveredDevice : ObservableBase, ISensorEventListener
     ConnectionMode connectionMode;
     bool airMouse;
     int airSpeed;
+    byte mouseButtons;
 
     public DiscoveredDevice(BluetoothDevice device, ConnectionMode mode)
     {
@@ -122,6 +123,7 @@ public class DiscoveredDevice : ObservableBase, ISensorEventListener
 
     public void SendMouseReport(byte[] report)
     {
+        mouseButtons = report[0];
         if (ConnectionMode == ConnectionMode.Item1) Manager.Gatt.Send(sj, report);
         else Manager.Hid.SendMouseReport(sj, report);
     }
@@ -150,13 +152,14 @@ public class DiscoveredDevice : ObservableBase, ISensorEventListener
     /// <summary>
     /// Turning the phone about its vertical axis (values[2], rad/s) moves the pointer across and
     /// tilting it (values[0]) moves it up and down, scaled by the speed: one rad/s at speed 250
-    /// moves 5 steps per reading. Each step is clamped to a signed byte.
+    /// moves 5 steps per reading. Each step is clamped to a signed byte. The buttons are those the
+    /// last mouse report held, so a held button drags.
     /// </summary>
     public void OnSensorChanged(SensorEvent e)
     {
         if (airSpeed == 0 || e.Values.Count < 3) return;
         int dx = Math.Clamp((int)(-e.Values[2] * airSpeed / 50), -127, 127);
         int dy = Math.Clamp((int)(-e.Values[0] * airSpeed / 50), -127, 127);
-        SendMouseReport(new byte[] { 0, (byte)dx, (byte)dy, 0 });
+        SendMouseReport(new byte[] { mouseButtons, (byte)dx, (byte)dy, 0 });
     }
 }

@@ -92,7 +92,7 @@ public class MouseTests
     }
 
     [Fact]
-    public void AirMouseMovesWhileItsButtonIsHeld()
+    public void AirMouseMovesWhileItsButtonIsHeldAndDragsWithL()
     {
         Open(bought: false);
         host.Click(AppHost.All<ImageButton>((Element)Shell.GetTitleView(page)).ElementAt(2));
@@ -109,7 +109,15 @@ public class MouseTests
         SensorManager.Emit(4, 0.5f, 0, -1f);
         host.Release(move);
         SensorManager.Emit(4, 0.5f, 0, -1f);
-
         Assert.Equal(new[] { new byte[] { 0, 9, 252, 0 } }, Sent);
+
+        desk.Reports.Clear();
+        var left = (Button)air.FindByName("LeftButton");
+        host.Press(left);
+        host.Press(move);
+        SensorManager.Emit(4, 0.5f, 0, -1f);
+        host.Release(move);
+        host.Release(left);
+        Assert.Equal(new[] { new byte[] { 1, 0, 0, 0 }, new byte[] { 1, 9, 252, 0 }, new byte[4] }, Sent);
     }
 }
