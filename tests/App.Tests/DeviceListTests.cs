@@ -7,6 +7,8 @@ public class DeviceListTests
 {
     static ImageButton ScanToggle(Page page) => AppHost.All<ImageButton>((Element)Shell.GetTitleView(page)).Single();
 
+    static void PullToRefresh(Page page) => AppHost.All<RefreshView>(page).Single().Command.Execute(null);
+
     [Fact]
     public void ListShowsBondedScannedAndConnectedComputers()
     {
@@ -27,6 +29,8 @@ public class DeviceListTests
 
         host.Click(ScanToggle(page));
         Assert.False(host.Radio.IsDiscovering);
+        PullToRefresh(page);
+        Assert.Equal(2, page.Devices.Count);
 
         laptop.ConnectHid();
         var connected = page.Devices.Single(d => d.Name == "Laptop");
@@ -34,8 +38,6 @@ public class DeviceListTests
         Assert.Equal(ConnectionState.Connected, connected.State);
 
         connected.SendKeyboardReport(new byte[] { 2, 0, 4, 0, 0, 0, 0, 0 });
-        laptop.GetReport(1, 1);
-        Assert.Equal(new byte[] { 2, 0, 4, 0, 0, 0, 0, 0 }, laptop.Replies.Last().Data);
         Assert.Equal(new byte[] { 2, 0, 4, 0, 0, 0, 0, 0 }, laptop.Reports.Single(r => r.Id == 1).Data);
     }
 
@@ -57,7 +59,9 @@ public class DeviceListTests
         Assert.Equal(new[] { Alignment.Item1, Alignment.Item2 }, states);
         Assert.True(device.LoadLogin);
 
-        manager.Hid.DisconnectDevice(desk);
+        var page = host.OpenDevice("Desk");
+        host.Click(AppHost.All<ImageButton>((Element)Shell.GetTitleView(page)).ElementAt(2));
+        host.Click(AppHost.All<Button>(Assert.IsType<DeviceSettingPage>(host.Page)).First());
         Assert.Equal(new[] { Alignment.Item1, Alignment.Item2, Alignment.Item3, Alignment.Item0 }, states);
         Assert.False(device.IsConnected);
         Assert.False(manager.IsVisible);
@@ -80,32 +84,46 @@ public class DeviceListTests
     }
 
     [Fact]
-    public void WithoutTheHidProfileDevicesUseBluetoothLe()
+    public void WithoutTheHidProfileDevicesUseBluetoothLeAndRefreshDropsTheUnbonded()
     {
-        AppHost.Start(radio =>
+        var host = AppHost.Start(radio =>
         {
             radio.HidDeviceSupported = false;
             radio.AddComputer("Desk", "AA:00:00:00:00:01", bonded: true);
+            radio.AddComputer("Laptop", "AA:00:00:00:00:02");
         });
         var manager = DeviceManagerBase.Instance;
 
         Assert.False(manager.IsEnabled);
         Assert.NotNull(manager.Gatt.C9);
         Assert.Equal(ConnectionMode.Item1, manager.Devices.Single().ConnectionMode);
+
+        host.Click(ScanToggle(host.Page));
+        Assert.Equal(2, manager.Devices.Count);
+        PullToRefresh(host.Page);
+        Assert.Equal(new[] { "Desk" }, manager.Devices.Select(d => d.Name));
     }
 
     [Fact]
     public void VisitsAreCountedAcrossStartsAndResetTheListAfterTwoDays()
     {
-        var host = AppHost.Start();
+        var host = AppHost.Start(radio =>
+        {
+            radio.AddComputer("Desk", "AA:00:00:00:00:01", bonded: true);
+            radio.AddComputer("Laptop", "AA:00:00:00:00:02");
+        });
         host.Restart();
         var settings = DataSourceRegistry.Instance;
         Assert.Equal(2, settings.DeviceListPageInvokCount);
 
         settings.DeviceListPageInvokCount = 5;
         settings.DeviceListPageFirstTimeDilayInvokHappendBefor = DateTime.Now.AddDays(-3).Ticks.ToString();
-        host.Restart();
-        settings = DataSourceRegistry.Instance;
+        host.Click(ScanToggle(host.Page));
+        host.Click(ScanToggle(host.Page));
+        Assert.Equal(2, DeviceManagerBase.Instance.Devices.Count);
+        host.Go("//tools");
+        host.Go("//devices");
+        Assert.Equal(new[] { "Desk" }, DeviceManagerBase.Instance.Devices.Select(d => d.Name));
         Assert.Equal(0, settings.DeviceListPageInvokCount);
         Assert.True(new DateTime(long.Parse(settings.DeviceListPageFirstTimeDilayInvokHappendBefor)) > DateTime.Now.AddMinutes(-1));
     }

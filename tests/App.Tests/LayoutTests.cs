@@ -99,8 +99,11 @@ public class LayoutTests
 
         host.Restart();
         desk.ConnectHid();
-        DeviceManagerBase.Instance.Devices.Single().I9.dH = layout.Id;
         var page = host.OpenDevice("Desk");
+        host.Click(AppHost.All<ImageButton>((Element)Shell.GetTitleView(page)).ElementAt(2));
+        var layouts = AppHost.All<Picker>(host.Page).Single();
+        layouts.SelectedItem = ((List<KeyboardLayout>)layouts.ItemsSource).Single(l => l.Id == layout.Id);
+        host.Click(AppHost.All<Button>(host.Page).Last());
         host.Tap(AppHost.All<ImageButton>(host.ShowKeyboard(page)).First());
         Assert.Equal(new byte[] { 0, 0, 20, 0, 0, 0, 0, 0 }, desk.Reports[^2].Data);
     }

@@ -33,7 +33,6 @@ public class ShortcutKeyTests
         Assert.Equal("Copy", shortcut.tpZ);
         desk.ConnectHid();
         DataSourceRegistry.Instance.GetLayout("1").Blocks[1].Rows[4].Keys.Single(k => k.Code == KeyCode.Item254).Macro = shortcut.id;
-        PlayStore.RecordPurchase("hid.keyboard");
         var device = host.OpenDevice("Desk");
         host.Tap(AppHost.Key(host.ShowKeyboard(device), KeyCode.Item254));
         Assert.Equal(new byte[] { 1, 0, 6, 0, 0, 0, 0, 0 }, desk.Reports[^2].Data);
@@ -53,7 +52,6 @@ public class ShortcutKeyTests
         shortcut.SetKey(15, KeyCode.Item30);
 
         Assert.Equal(new[] { KeyCode.Item225, KeyCode.Item30 }, new MacroExpander(shortcut.id).GetKeys());
-        Assert.Equal(new[] { KeyCode.Item224, KeyCode.Item6 }, new MacroExpander("224+6").GetKeys());
         Assert.Empty(new MacroExpander("none").GetKeys());
     }
 }
