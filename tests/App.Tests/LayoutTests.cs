@@ -94,6 +94,7 @@ public class LayoutTests
         host.Looper.RunPending();
         Assert.Same(keyPage, host.Page);
         Assert.Equal(KeyCode.Item20, cell.Code);
+        Assert.Equal("Q", ((FontImageSource)AppHost.All<ImageButton>(keyPage).Single(b => (string)b.CommandParameter == "13").Source).Glyph);
         host.Go("..");
         Toolbar();
 
