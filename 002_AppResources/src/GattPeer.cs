@@ -73,7 +73,7 @@ class GattPeer
     public void Send(BluetoothDevice device, byte[] data)
     {
         if (C9 == null || !Bq(device)) return;
-        report.SetValue(data.ToArray());
+        report.SetValue(data);
         C9.NotifyCharacteristicChanged(device, report, false);
     }
 }

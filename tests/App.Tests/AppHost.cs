@@ -46,6 +46,18 @@ sealed class AppHost
         Looper.RunPending();
     }
 
+    /// <summary>Starts the app with the bonded computer "Desk" connected, the product bought when one is given, and opens Desk's page.</summary>
+    public static (AppHost host, BluetoothDevice desk, Page page) OpenDesk(string product)
+    {
+        BluetoothDevice desk = null;
+        var host = Start(radio => desk = radio.AddComputer("Desk", "AA:00:00:00:00:01", bonded: true));
+        desk.ConnectHid();
+        if (product != null) PlayStore.RecordPurchase(product);
+        var page = host.OpenDevice("Desk");
+        desk.Reports.Clear();
+        return (host, desk, page);
+    }
+
     public Shell Shell => Shell.Current;
 
     /// <summary>The page on top: the last modal page, else the Shell's page.</summary>

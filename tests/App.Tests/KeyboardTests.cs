@@ -1,6 +1,5 @@
 using Android.Bluetooth;
 using App.Resources;
-using Com.Android.Billingclient.Api;
 using Google.Android.Material.Snackbar;
 
 namespace App.Tests;
@@ -13,10 +12,7 @@ public class KeyboardTests
 
     void Open(bool bought)
     {
-        host = AppHost.Start(radio => desk = radio.AddComputer("Desk", "AA:00:00:00:00:01", bonded: true));
-        desk.ConnectHid();
-        if (bought) PlayStore.RecordPurchase("hid.keyboard");
-        var page = host.OpenDevice("Desk");
+        (host, desk, var page) = AppHost.OpenDesk(bought ? "hid.keyboard" : null);
         keyboard = host.ShowKeyboard(page);
         Assert.True(keyboard.IsVisible);
         desk.Reports.Clear();

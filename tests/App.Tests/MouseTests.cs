@@ -12,14 +12,7 @@ public class MouseTests
     AppHost host;
     Page page;
 
-    void Open(bool bought)
-    {
-        host = AppHost.Start(radio => desk = radio.AddComputer("Desk", "AA:00:00:00:00:01", bonded: true));
-        desk.ConnectHid();
-        if (bought) PlayStore.RecordPurchase("hid.mouse");
-        page = host.OpenDevice("Desk");
-        desk.Reports.Clear();
-    }
+    void Open(bool bought) => (host, desk, page) = AppHost.OpenDesk(bought ? "hid.mouse" : null);
 
     MouseControl Mouse => AppHost.All<MouseControl>(page).Single();
     TouchPad Pad => (TouchPad)Mouse.FindByName("touchPad");
