@@ -98,9 +98,10 @@ namespace App.Resources
             if ((sender as Button).CommandParameter as string == "0")
             {
                 // A fresh name is made for every pick, so the image file is never overwritten
-                // under a name the store may still hold until Save.
-                this.imageName = Guid.NewGuid().GetHashCode().ToString();
-                var imagePath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), this.imageName);
+                // under a name the store may still hold until Save; the name is kept only once its
+                // file is written.
+                var newName = Guid.NewGuid().GetHashCode().ToString();
+                var imagePath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), newName);
                 var tempPath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), EmbeddedStringTable.Instance[90]);
                 // The picked file is streamed into a fixed temporary file first and only moved to
                 // its final name once the upload returns a non-empty result.
@@ -120,6 +121,7 @@ namespace App.Resources
                     }
 
                     File.Move(tempPath, imagePath);
+                    this.imageName = newName;
                     this.imgButton.Source = ImageSource.FromFile(imagePath);
                 }
             }

@@ -146,7 +146,7 @@ namespace App.Resources;
 						}
 						// Stops sibling controls' timers before the parent is cleared, so none
 						// keeps updating detached labels.
-						foreach (Microsoft.Maui.IView child in ((Microsoft.Maui.Controls.Layout)Parent)?.Children)
+						foreach (Microsoft.Maui.IView child in ((Microsoft.Maui.Controls.Layout)Parent)?.Children ?? [])
 						{
 							if (child is IRefreshable refreshable)
 							{

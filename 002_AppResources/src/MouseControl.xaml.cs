@@ -55,7 +55,7 @@ public partial class MouseControl : Grid
         }
 
         /// <summary>
-        /// Last cumulative pan totals. Each Running update sends only the difference from these
+        /// The part of the pan totals already reported. Each Running update sends only the difference from these
         /// values.
         /// </summary>
         private double lastX = 0;
@@ -133,6 +133,7 @@ public partial class MouseControl : Grid
                         {
                          DeviceManagerBase.Instance.ShowDialog(EmbeddedStringTable.Instance[75],Direction.ItemMinus1, EmbeddedStringTable.Instance[36],ViewState.Item1);
                          dpiLevel = 1;
+                         RefreshDpiPanel();
                         }
                         break;
                 case GestureStatus.Running:
@@ -168,8 +169,8 @@ public partial class MouseControl : Grid
                         SendMouseAction((byte)dx, (byte)dy, 0);
                         // The baseline is updated only after a send, so the next delta counts from
                         // what was actually reported.
-                        lastX = e.TotalX;
-                        lastY = e.TotalY;
+                        lastX += dx / multiplier;
+                        lastY += dy / multiplier;
                         break;
 
                 }

@@ -89,8 +89,8 @@ public class SortedObservableCollection<T> : ObservableCollection<T> {
             var currPos = IndexOf((T)sender!);
             // FindIndex still sees the item at its old slot, so a target after it is one too far,
             // hence the decrement below; e.g. moving from 0 in a list of three whose first greater
-            // item is at 2 gives 2, then 1.
-            var newPos = FindIndex((T)sender!, false);
+            // item is at 2 gives 2, then 1; with no greater item it gives Count, then Count - 1.
+            var newPos = FindIndex((T)sender!);
             if (newPos > 0 && newPos > currPos) newPos--;
 
             if (currPos != newPos)
@@ -139,9 +139,13 @@ public class SortedObservableCollection<T> : ObservableCollection<T> {
     }
 
     /// <summary>
-    /// Items cleared here stay subscribed to OnItemPropertyChanged.
+    /// Items cleared here stop being re-sorted on their property changes.
     /// </summary>
     protected override async void ClearItems() {
+        foreach (var item in this)
+            if (item is INotifyPropertyChanged notifyPropertyChanged)
+                notifyPropertyChanged.PropertyChanged -= OnItemPropertyChanged;
+
         try {
             await semaphoreSlim.WaitAsync();
 

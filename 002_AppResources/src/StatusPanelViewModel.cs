@@ -48,7 +48,7 @@ internal class StatusPanelViewModel : ObservableBase
     public void RefreshAndUpdate()
     {
         RefreshState();
-        if (Session.UM)
+        if (Session?.UM == true)
             Session.Dk();
     }
     public void Reset()

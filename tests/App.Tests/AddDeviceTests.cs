@@ -50,6 +50,19 @@ public class AddDeviceTests
     }
 
     [Fact]
+    public void LegacyControlTakenOffItsPageStillEndsWhenTheComputerAuthenticates()
+    {
+        var host = AppHost.Start();
+        var control = AppHost.All<LegacyDeviceConnectControl>(OpenWizard(host, 4)).Single();
+        ((Layout)control.Parent).Children.Remove(control);
+        host.Radio.AddComputer("Laptop", "AA:00:00:00:00:02");
+        host.Wait(2);
+
+        Assert.True(DeviceManagerBase.Instance.SelectedDevice.IsAuthenticated);
+        Assert.DoesNotContain(host.Looper.Errors, e => e is NullReferenceException);
+    }
+
+    [Fact]
     public void ReconnectCountdownRunsOutForAComputerThatNeverAnswers()
     {
         var host = AppHost.Start(radio => radio.AddComputer("Desk", "AA:00:00:00:00:01", bonded: true).Answers = false);

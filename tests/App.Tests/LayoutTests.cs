@@ -35,17 +35,27 @@ public class LayoutTests
         host = AppHost.Start();
         PlayStore.RecordPurchase("hid.keyboard");
 
+        CreateLayout("Arrows");
         var layout = CreateLayout("Mine");
         Assert.Equal(new[] { 3, 3 }, layout.Blocks.Single().Rows.Select(r => r.Keys.Count));
         Assert.Equal(6, AppHost.All<ImageButton>((Layout)host.Page.FindByName("kbdLayout")).Count());
-        Field("txtName").Text = "Numbers";
+        Field("txtName").Text = "Wide";
         Toolbar();
         Assert.Equal("[37]", Google.Android.Material.Snackbar.Snackbar.Current.Text);
+        Assert.Equal(new[] { "Arrows", "US", "Wide" }, DataSourceRegistry.Instance.Layouts.Select(l => l.Name));
 
         host.Restart();
         host.Go("KeyboardLayoutListPage");
-        Assert.Contains("Numbers", ((KeyboardLayoutListPage)host.Page).Layouts.Select(l => l.Name));
-        Assert.Equal(2, ((KeyboardLayoutListPage)host.Page).Layouts.Count);
+        Assert.Contains("Wide", ((KeyboardLayoutListPage)host.Page).Layouts.Select(l => l.Name));
+        Assert.Equal(3, ((KeyboardLayoutListPage)host.Page).Layouts.Count);
+
+        var cleared = DataSourceRegistry.Instance.Layouts.First();
+        DataSourceRegistry.Instance.Layouts.Clear();
+        CreateLayout("Mine");
+        CreateLayout("Numbers");
+        cleared.Name = "A";
+        host.Looper.RunPending();
+        Assert.Empty(host.Looper.Errors);
     }
 
     [Fact]
@@ -82,6 +92,7 @@ public class LayoutTests
         var textPage = Assert.IsType<ChangeTextPage>(host.Page);
         Field("txtEntry").Text = "Hi";
         DocumentPicker.Next = ("face.png", new byte[] { 1, 2, 3 });
+        host.Click(AppHost.All<Button>(textPage).First());
         host.Click(AppHost.All<Button>(textPage).First());
         Toolbar();
         Assert.Equal("Hi", cell.A6(StatusCode.Item6));

@@ -54,7 +54,7 @@ public class MouseTests
 
         Assert.Equal(new[]
         {
-            new byte[] { 0, 10, 251, 0 }, new byte[] { 0, 1, 0, 0 },
+            new byte[] { 0, 10, 251, 0 }, new byte[] { 0, 2, 0, 0 },
             new byte[] { 1, 0, 0, 0 }, new byte[4],
             new byte[] { 1, 0, 0, 0 }, new byte[4], new byte[] { 2, 0, 0, 0 },
         }, Sent);
