@@ -55,8 +55,8 @@ public partial class MouseControl : Grid
         }
 
         /// <summary>
-        /// The part of the pan totals already reported. Each Running update sends only the difference from these
-        /// values.
+        /// The part of the pan totals already reported. Each Running update sends only the
+        /// difference from these values.
         /// </summary>
         private double lastX = 0;
         private double lastY = 0;

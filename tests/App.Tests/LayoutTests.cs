@@ -93,7 +93,7 @@ public class LayoutTests
         Field("txtEntry").Text = "Hi";
         DocumentPicker.Next = ("face.png", new byte[] { 1, 2, 3 });
         host.Click(AppHost.All<Button>(textPage).First());
-        host.Click(AppHost.All<Button>(textPage).First());
+        host.Click(AppHost.All<Button>(textPage).First()); // a second pick, cancelled
         Toolbar();
         Assert.Equal("Hi", cell.A6(StatusCode.Item6));
         Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(Path.Combine(host.DataFolder, cell.JI(6))));
