@@ -1,4 +1,4 @@
-// Stand-in for Google Play Billing: the binding classes that 001_ComAndroidBillingclientApi lacks,
+// Stand-in for Google Play Billing: the binding classes that Com/Android/Billingclient/Api lacks,
 // and a stand-in store. The store answers product details for the ids asked from its own small
 // catalogue and answers unpaid: it holds no purchase, and its purchase flow never buys. Only a
 // test's own call to PlayStore.RecordPurchase records a purchase.

@@ -1,6 +1,6 @@
 using App.Resources;
 
-[assembly: XamlResourceId("AddOnsPage.xaml", "002_AppResources/src/AddOnsPage.xaml", typeof(AddOnsPage))]
+[assembly: XamlResourceId("AddOnsPage.xaml", "AddOnsPage.xaml", typeof(AddOnsPage))]
 
 /// <summary>
 /// The add-ons store: each product BillingManager recorded, with its name, description, price and
