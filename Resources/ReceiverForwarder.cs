@@ -1,0 +1,17 @@
+using Android.Content;
+
+namespace App.Resources {
+	class ReceiverForwarder : BroadcastReceiver {
+		private IIntentReceiver receiver;
+		public ReceiverForwarder(IIntentReceiver a) {
+			receiver = a;
+		}
+		public override void OnReceive(Context context, Intent intent) {
+			try {
+				receiver.OnReceive(context, intent);
+			}
+			catch (System.Exception) {
+			}
+		}
+	}
+}
