@@ -50,10 +50,10 @@ public partial class AirMouseControl : FlexLayout {
     void HIDButtonDown(object sender, EventArgs e) {
         if (sender is Button { CommandParameter: not null } b) {
             var command = b.CommandParameter.ToString();
-            // Parameter "3" sends a level through bV instead of a key: levels 1 to 5 give 50, 250,
-            // 450, 650, 850.
+            // Parameter "3" sends a level through StartMoving instead of a key: levels 1 to 5 give
+            // 50, 250, 450, 650, 850.
             if (command == "3") {
-                IConnection.bV(DPIValue * 200 - 150);
+                IConnection.StartMoving(DPIValue * 200 - 150);
                 return;
             }
             
@@ -88,7 +88,7 @@ public partial class AirMouseControl : FlexLayout {
                 data[2] = (byte)code;
             }
 
-            IConnection.N5(data);
+            IConnection.SendKeyboardReport(data);
         }
         catch {
             //ignored
@@ -107,7 +107,7 @@ public partial class AirMouseControl : FlexLayout {
                 data[1] = (byte)mod;
             }
 
-            IConnection.N5(data);
+            IConnection.SendKeyboardReport(data);
         }
         catch {
             //ignored
@@ -118,7 +118,7 @@ public partial class AirMouseControl : FlexLayout {
         if (sender is Button { CommandParameter: not null } b) {
             var command = b.CommandParameter.ToString();
             if (command == "3") {
-                IConnection.LJ();
+                IConnection.StopMoving();
                 return;
             }
             
@@ -150,7 +150,7 @@ public partial class AirMouseControl : FlexLayout {
             
             // Only the three button bits are kept in the first byte.
             m[0] = (byte)(b & 7);
-            IConnection.DM(m);
+            IConnection.SendMouseReport(m);
         }
         catch {
             //ignored

@@ -64,7 +64,7 @@ public partial class DevicePage2 : ContentPage
     {
         // Scanning stops on leaving only when an Item1 device is active or selected; otherwise it
         // keeps running in the background.
-        if (Devices.Any(d => d.ConnectionMode == ConnectionMode.Item1 && d.IsActive == true) || DeviceManagerBase.Instance.SelectedDevice?.ConnectionMode == ConnectionMode.Item1)
+        if (Devices.Any(d => d.ConnectionMode == ConnectionMode.Item1 && d.IsConnected) || DeviceManagerBase.Instance.SelectedDevice?.ConnectionMode == ConnectionMode.Item1)
             DeviceManagerBase.Instance.StopScan();
         base.OnDisappearing();
     }
@@ -76,7 +76,7 @@ public partial class DevicePage2 : ContentPage
         if (selectedDevice != null)
         {
             DeviceManagerBase.Instance.SelectedDevice = selectedDevice;
-            await Shell.Current.GoToAsync(nameof(DevicePage) + "?deviceIp=" + selectedDevice.IpAddress);
+            await Shell.Current.GoToAsync(nameof(DevicePage) + "?deviceIp=" + selectedDevice.DeviceId);
         }
     }
 
@@ -137,7 +137,7 @@ public partial class DevicePage2 : ContentPage
             catch (Exception)
             {
             }
-            await Shell.Current.GoToAsync(nameof(DevicePage) + "?deviceIp=" + device.IpAddress);
+            await Shell.Current.GoToAsync(nameof(DevicePage) + "?deviceIp=" + device.DeviceId);
         }
         , async () =>
         {

@@ -29,10 +29,10 @@ public class DeviceManagerBase : IIntentReceiver
         Gatt = new GattPeer(this);
         Hid = new HidDeviceManager(this);
         if (!IsEnabled) Gatt.Open();
-        foreach (var device in Adapter.BondedDevices) hn(device, null);
+        foreach (var device in Adapter.BondedDevices) GetOrAddDevice(device, null);
     }
 
-    BluetoothAdapter Adapter => PV.Instance.b2;
+    BluetoothAdapter Adapter => PV.Instance.Adapter;
 
     internal HidDeviceManager Hid { get; }
     internal GattPeer Gatt { get; }
@@ -69,7 +69,7 @@ public class DeviceManagerBase : IIntentReceiver
     public void StopScan() => Adapter.CancelDiscovery();
 
     /// <summary>The device that wraps this BluetoothDevice, added to the list when new.</summary>
-    public DiscoveredDevice hn(BluetoothDevice device, ConnectionMode? mode)
+    public DiscoveredDevice GetOrAddDevice(BluetoothDevice device, ConnectionMode? mode)
     {
         var found = FindDeviceByName(device.Address);
         if (found != null) return found;
@@ -98,7 +98,7 @@ public class DeviceManagerBase : IIntentReceiver
     /// <summary>Drops the devices that are neither bonded nor connected.</summary>
     public void RemoveInactiveDevices()
     {
-        foreach (var device in Devices.Where(d => !d.IsConnected && d.sj.BondState != Bond.Bonded).ToList())
+        foreach (var device in Devices.Where(d => !d.IsConnected && d.Device.BondState != Bond.Bonded).ToList())
             Devices.Remove(device);
     }
 
@@ -107,7 +107,7 @@ public class DeviceManagerBase : IIntentReceiver
     {
         SelectedDevice = null;
         Devices.Clear();
-        foreach (var device in Adapter.BondedDevices) hn(device, null);
+        foreach (var device in Adapter.BondedDevices) GetOrAddDevice(device, null);
     }
 
     /// <summary>Registers the HID app anew, so a stuck connection can start over.</summary>
@@ -140,7 +140,7 @@ public class DeviceManagerBase : IIntentReceiver
     {
         var device = intent.GetParcelableExtra<BluetoothDevice>(BluetoothDevice.ExtraDevice);
         if (device == null) return;
-        var discovered = hn(device, null);
+        var discovered = GetOrAddDevice(device, null);
         switch (intent.Action)
         {
             case BluetoothDevice.ActionBondStateChanged:

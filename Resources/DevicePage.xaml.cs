@@ -32,7 +32,7 @@ public partial class DevicePage : ContentPage
     }
     protected override async void OnNavigatedTo(NavigatedToEventArgs args)
     {
-        if (!CM.Session.LoadLogin)
+        if (!CM.Session.IsAuthenticated)
         {
             // Without a login the connect page is shown modally; its callback closes it and syncs
             // state.
@@ -109,7 +109,7 @@ public partial class DevicePage : ContentPage
 
     private void OnMouseClicked(object sender, EventArgs e)
     {
-        if (CM.Session.LoadLogin)
+        if (CM.Session.IsAuthenticated)
         {
             CM.IsStopped = false;
             CM.SetOnlineFlags(true);
@@ -119,7 +119,7 @@ public partial class DevicePage : ContentPage
     }
     private void OnKeyboardClicked(object sender, EventArgs e)
     {
-        if (CM.Session.LoadLogin)
+        if (CM.Session.IsAuthenticated)
         {
             // Flags go off before IsStopped is set so BindDevice decides the final flags.
             CM.SetOnlineFlags(false);
@@ -158,7 +158,7 @@ public partial class DevicePage : ContentPage
     /// </summary>
     private void BindDevice()
 	{
-		if(CM.Session.LoadLogin && CM.IsStopped)
+		if(CM.Session.IsAuthenticated && CM.IsStopped)
 		{
 			// Only enter the keyboard layout when more than 200 units remain above the keyboard; a
 			// smaller gap switches the flags off instead.

@@ -18,20 +18,20 @@ public partial class DeviceSettingPage : ContentPage
         Title = device.Name;
         var layouts = AppState.Catalog.Layouts.ToList();
         layoutPicker.ItemsSource = layouts;
-        layoutPicker.SelectedItem = layouts.FirstOrDefault(l => l.Id == device.I9.dH);
-        airMouseSwitch.IsToggled = device.UM;
+        layoutPicker.SelectedItem = layouts.FirstOrDefault(l => l.Id == device.Settings.LayoutId);
+        airMouseSwitch.IsToggled = device.AirMouseEnabled;
     }
 
     void OnLayoutChanged(object sender, EventArgs e)
     {
-        if (layoutPicker.SelectedItem is KeyboardLayout selected) device.I9.dH = selected.Id;
+        if (layoutPicker.SelectedItem is KeyboardLayout selected) device.Settings.LayoutId = selected.Id;
     }
 
-    void OnAirMouseToggled(object sender, ToggledEventArgs e) => device.UM = e.Value;
+    void OnAirMouseToggled(object sender, ToggledEventArgs e) => device.AirMouseEnabled = e.Value;
 
     async void OnDisconnectClicked(object sender, EventArgs e)
     {
-        if (device.ConnectionMode != ConnectionMode.Item1) DeviceManagerBase.Instance.Hid.DisconnectDevice(device.sj);
+        if (device.ConnectionMode != ConnectionMode.Item1) DeviceManagerBase.Instance.Hid.DisconnectDevice(device.Device);
         await closed();
     }
 

@@ -9,16 +9,16 @@ public enum ConnectionState
     Disconnected, Connecting, Connected, Disconnecting
 }
 
-/// <summary>The settings the app keeps for a device: dH, the id of its keyboard layout.</summary>
+/// <summary>The settings the app keeps for a device: LayoutId, the id of its keyboard layout.</summary>
 public class DeviceSettings
 {
-    public string dH { get; set; } = "1";
+    public string LayoutId { get; set; } = "1";
 }
 
 /// <summary>
-/// A computer the phone knows, wrapping its BluetoothDevice (sj). ConnectionMode Item3 talks to it
+/// A computer the phone knows, wrapping its BluetoothDevice (Device). ConnectionMode Item3 talks to it
 /// through the HID device profile, Item1 through the phone's GATT server (Bluetooth LE HID).
-/// zt holds flags: Item1 connected, Item2 bonded; j0 is the link state.
+/// zt holds flags: Item1 connected, Item2 bonded; LinkState is the state of the link.
 /// </summary>
 public class DiscoveredDevice : ObservableBase, ISensorEventListener
 {
@@ -31,35 +31,30 @@ public class DiscoveredDevice : ObservableBase, ISensorEventListener
 
     public DiscoveredDevice(BluetoothDevice device, ConnectionMode mode)
     {
-        sj = device;
+        Device = device;
         connectionMode = mode;
         if (device.BondState == Bond.Bonded) quality = Quality.Item2;
     }
 
     DeviceManagerBase Manager => DeviceManagerBase.Instance;
 
-    public BluetoothDevice sj { get; }
+    public BluetoothDevice Device { get; }
 
-    public string DeviceName => sj.Name;
-    public string Name => DeviceName;
-    public string tpZ => DeviceName;
+    public string Name => Device.Name;
+    public string tpZ => Name;
 
     /// <summary>The device's Bluetooth address, the key every lookup uses.</summary>
-    public string DeviceId => sj.Address;
-    public string IpAddress => DeviceId;
-    public string ServiceUuid => DeviceId;
+    public string DeviceId => Device.Address;
 
     public string Alias
     {
-        get => sj.Alias;
+        get => Device.Alias;
         set
         {
-            sj.Alias = value;
+            Device.Alias = value;
             OnPropertyChanged();
         }
     }
-
-    public string NormalProduct => Alias;
 
     public ConnectionMode ConnectionMode
     {
@@ -75,27 +70,24 @@ public class DiscoveredDevice : ObservableBase, ISensorEventListener
 
     public Quality Quality => zt;
 
-    public Alignment j0
+    public Alignment LinkState
     {
         get => alignment;
-        set => lvProperty(ref alignment, value, nameof(j0), () => OnPropertyChanged(nameof(State)));
+        set => lvProperty(ref alignment, value, nameof(LinkState), () => OnPropertyChanged(nameof(State)));
     }
 
-    public ConnectionState State => (ConnectionState)j0;
+    public ConnectionState State => (ConnectionState)LinkState;
 
     public bool IsConnected => zt.HasFlag(Quality.Item1);
-    public bool Connected => IsConnected;
-    public bool IsActive => IsConnected;
-    public bool IsAuthenticated => IsConnected && sj.BondState == Bond.Bonded;
-    public bool LoadLogin => IsAuthenticated;
+    public bool IsAuthenticated => IsConnected && Device.BondState == Bond.Bonded;
 
-    public DeviceSettings I9 { get; } = new DeviceSettings();
+    public DeviceSettings Settings { get; } = new DeviceSettings();
 
     /// <summary>Whether the device page shows the air mouse.</summary>
-    public bool UM
+    public bool AirMouseEnabled
     {
         get => airMouse;
-        set => lvProperty(ref airMouse, value, nameof(UM), null);
+        set => lvProperty(ref airMouse, value, nameof(AirMouseEnabled), null);
     }
 
     /// <summary>Pairs with the computer and connects to it on its profile.</summary>
@@ -104,50 +96,44 @@ public class DiscoveredDevice : ObservableBase, ISensorEventListener
         if (ConnectionMode == ConnectionMode.Item1 || !Manager.IsEnabled)
         {
             Manager.Gatt.Open();
-            if (sj.BondState != Bond.Bonded) sj.CreateBond();
+            if (Device.BondState != Bond.Bonded) Device.CreateBond();
             return;
         }
-        Manager.Hid.PairDevice(sj);
-        if (sj.BondState == Bond.Bonded && !IsConnected) Manager.Hid.Connect(sj);
+        Manager.Hid.PairDevice(Device);
+        if (Device.BondState == Bond.Bonded && !IsConnected) Manager.Hid.Connect(Device);
     }
-
-    public void OnConnecting() => Connect();
 
     public void SendKeyboardReport(byte[] report)
     {
-        if (ConnectionMode == ConnectionMode.Item1) Manager.Gatt.Send(sj, report);
-        else Manager.Hid.SendKeyboardReport(sj, report);
+        if (ConnectionMode == ConnectionMode.Item1) Manager.Gatt.Send(Device, report);
+        else Manager.Hid.SendKeyboardReport(Device, report);
     }
-
-    public void N5(byte[] report) => SendKeyboardReport(report);
 
     public void SendMouseReport(byte[] report)
     {
         mouseButtons = report[0];
-        if (ConnectionMode == ConnectionMode.Item1) Manager.Gatt.Send(sj, report);
-        else Manager.Hid.SendMouseReport(sj, report);
+        if (ConnectionMode == ConnectionMode.Item1) Manager.Gatt.Send(Device, report);
+        else Manager.Hid.SendMouseReport(Device, report);
     }
 
-    public void DM(byte[] report) => SendMouseReport(report);
-
     /// <summary>Starts listening to the phone's gyroscope for the air mouse.</summary>
-    public void Dk()
+    public void StartAirMouse()
     {
         SensorManager.UnregisterListener(this);
         SensorManager.RegisterListener(this, (int)SensorType.Item4);
     }
 
     /// <summary>Stops listening to the gyroscope.</summary>
-    public void lj()
+    public void StopAirMouse()
     {
-        LJ();
+        StopMoving();
         SensorManager.UnregisterListener(this);
     }
 
-    /// <summary>Turns the phone's motion into pointer moves at the given speed until LJ.</summary>
-    public void bV(int speed) => airSpeed = speed;
+    /// <summary>Turns the phone's motion into pointer moves at the given speed until StopMoving.</summary>
+    public void StartMoving(int speed) => airSpeed = speed;
 
-    public void LJ() => airSpeed = 0;
+    public void StopMoving() => airSpeed = 0;
 
     /// <summary>
     /// Turning the phone about its vertical axis (values[2], rad/s) moves the pointer across and

@@ -5,7 +5,7 @@ using Java.Util;
 namespace App.Resources;
 
 /// <summary>
-/// HID over Bluetooth LE (the legacy connection): the phone's GATT server (C9) with the HID
+/// HID over Bluetooth LE (the legacy connection): the phone's GATT server (Server) with the HID
 /// service, the computers connected to it and whether each turned notifications on.
 /// </summary>
 class GattPeer
@@ -23,12 +23,12 @@ class GattPeer
 
     public GattPeer(DeviceManagerBase manager) { this.manager = manager; }
 
-    public BluetoothGattServer C9 { get; private set; }
+    public BluetoothGattServer Server { get; private set; }
 
     /// <summary>Opens the GATT server with the HID service, once.</summary>
     public void Open()
     {
-        if (C9 != null) return;
+        if (Server != null) return;
         report = new BluetoothGattCharacteristic(UUID.FromString(Report), GattProperty.Read | GattProperty.Notify, GattPermission.Read);
         report.AddDescriptor(new BluetoothGattDescriptor(UUID.FromString(ReportReference), GattPermission.Read));
         report.AddDescriptor(new BluetoothGattDescriptor(UUID.FromString(ClientConfiguration), GattPermission.Read | GattPermission.Write));
@@ -36,44 +36,44 @@ class GattPeer
         service.AddCharacteristic(report);
         service.AddCharacteristic(new BluetoothGattCharacteristic(UUID.FromString(ReportMap), GattProperty.Read, GattPermission.Read));
         service.AddCharacteristic(new BluetoothGattCharacteristic(UUID.FromString(HidInformation), GattProperty.Read, GattPermission.Read));
-        C9 = new BluetoothManager().OpenGattServer(PV.Instance, new GattServerCallback(this, manager));
-        C9.AddService(service);
+        Server = new BluetoothManager().OpenGattServer(PV.Instance, new GattServerCallback(this, manager));
+        Server.AddService(service);
     }
 
     /// <summary>A computer connected: it is listed as a connected Bluetooth LE device.</summary>
-    public void c6(BluetoothDevice device)
+    public void OnDeviceConnected(BluetoothDevice device)
     {
-        var discovered = manager.hn(device, ConnectionMode.Item1);
+        var discovered = manager.GetOrAddDevice(device, ConnectionMode.Item1);
         if (discovered.IsConnected) return;
         discovered.ConnectionMode = ConnectionMode.Item1;
         discovered.zt |= Quality.Item1;
-        discovered.j0 = Alignment.Item2;
+        discovered.LinkState = Alignment.Item2;
         manager.Notify(discovered);
         WeakReferenceMessenger.Default.Send(new DeviceStatusMessage(ErrorKind.Item98));
     }
 
-    public void Rj(BluetoothDevice device)
+    public void OnDeviceDisconnected(BluetoothDevice device)
     {
-        hB(device);
+        StopNotifying(device);
         var discovered = manager.FindDeviceByName(device.Address);
         if (discovered == null) return;
         discovered.zt &= ~Quality.Item1;
-        discovered.j0 = Alignment.Item0;
+        discovered.LinkState = Alignment.Item0;
         WeakReferenceMessenger.Default.Send(new DeviceStatusMessage(ErrorKind.Item98));
     }
 
     /// <summary>Whether this computer turned notifications of the report on.</summary>
-    public bool Bq(BluetoothDevice device) => notifying.Contains(device.Address);
+    public bool IsNotifying(BluetoothDevice device) => notifying.Contains(device.Address);
 
-    public void Ja(BluetoothDevice device) => notifying.Add(device.Address);
+    public void StartNotifying(BluetoothDevice device) => notifying.Add(device.Address);
 
-    public void hB(BluetoothDevice device) => notifying.Remove(device.Address);
+    public void StopNotifying(BluetoothDevice device) => notifying.Remove(device.Address);
 
     /// <summary>Sends a report to the computer as a notification, when it turned them on.</summary>
     public void Send(BluetoothDevice device, byte[] data)
     {
-        if (C9 == null || !Bq(device)) return;
+        if (Server == null || !IsNotifying(device)) return;
         report.SetValue(data);
-        C9.NotifyCharacteristicChanged(device, report, false);
+        Server.NotifyCharacteristicChanged(device, report, false);
     }
 }

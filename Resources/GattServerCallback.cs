@@ -17,24 +17,24 @@ namespace App.Resources {
 			switch (newState) {
 			case ProfileState.Connecting:
 			case ProfileState.Connected:
-				Peer.c6(device);
+				Peer.OnDeviceConnected(device);
 				break;
 			case ProfileState.Disconnected:
-				Peer.Rj(device);
+				Peer.OnDeviceDisconnected(device);
 				break;
 			}
 		}
 		public override void OnCharacteristicReadRequest(BluetoothDevice device, int requestId, int offset, BluetoothGattCharacteristic characteristic) {
-			Peer.c6(device);
+			Peer.OnDeviceConnected(device);
 
-			if (Peer.C9 != null) {
+			if (Peer.Server != null) {
 				string uuid = characteristic.Uuid.ToString().ToLowerInvariant();
 				if ("00002a4d-0000-1000-8000-00805f9b34fb" == uuid) {
-					Peer.C9.SendResponse(device, requestId, GattStatus.Success, 0, new byte[0]);
+					Peer.Server.SendResponse(device, requestId, GattStatus.Success, 0, new byte[0]);
 				}
 				else if ("00002a4b-0000-1000-8000-00805f9b34fb" == uuid) {
 					if (offset == 0) {
-						Peer.C9.SendResponse(device, requestId, GattStatus.Success, 0, HidConfiguration.HidReportDescriptor);
+						Peer.Server.SendResponse(device, requestId, GattStatus.Success, 0, HidConfiguration.HidReportDescriptor);
 						return;
 					}
 
@@ -42,14 +42,14 @@ namespace App.Resources {
 					if (remaining > 0) {
 						byte[] chunk = new byte[remaining];
 						Array.Copy(HidConfiguration.HidReportDescriptor, offset, chunk, 0, remaining);
-						Peer.C9.SendResponse(device, requestId, GattStatus.Success, offset, chunk);
+						Peer.Server.SendResponse(device, requestId, GattStatus.Success, offset, chunk);
 						return;
 					}
 
-					Peer.C9.SendResponse(device, requestId, GattStatus.Success, offset, null);
+					Peer.Server.SendResponse(device, requestId, GattStatus.Success, offset, null);
 				}
 				else if ("00002a4a-0000-1000-8000-00805f9b34fb" == uuid) {
-					Peer.C9.SendResponse(device, requestId, GattStatus.Success, 0, new byte[]{
+					Peer.Server.SendResponse(device, requestId, GattStatus.Success, 0, new byte[]{
 						(byte) 0x11, (byte) 0x01, (byte) 0x00, (byte) 0x03
 					});
 				}
@@ -62,30 +62,30 @@ namespace App.Resources {
 			}
 		}
 		public override void OnDescriptorReadRequest(BluetoothDevice device, int requestId, int offset, BluetoothGattDescriptor descriptor) {
-			if (Peer.C9 != null) {
+			if (Peer.Server != null) {
 				string uuid = descriptor.Uuid.ToString();
 
 				var characteristicUuid = descriptor.Characteristic.Uuid.ToString();
 				if (characteristicUuid == "00002a4d-0000-1000-8000-00805f9b34fb") {
 					if ("00002908-0000-1000-8000-00805f9b34fb" == uuid) {
-						Peer.C9.SendResponse(device, requestId, GattStatus.Success, 0, new byte[]{
+						Peer.Server.SendResponse(device, requestId, GattStatus.Success, 0, new byte[]{
 							(byte) 0x00, (byte)0x01
 						});
 					}
 					else if (uuid == "00002902-0000-1000-8000-00805f9b34fb") {
-						if (Peer.Bq(device)) {
-							Peer.C9.SendResponse(device, requestId, GattStatus.Success, 0, BluetoothGattDescriptor.EnableNotificationValue.ToArray());
+						if (Peer.IsNotifying(device)) {
+							Peer.Server.SendResponse(device, requestId, GattStatus.Success, 0, BluetoothGattDescriptor.EnableNotificationValue.ToArray());
 						}
 						else {
-							Peer.C9.SendResponse(device, requestId, GattStatus.Success, 0, new byte[0]);
+							Peer.Server.SendResponse(device, requestId, GattStatus.Success, 0, new byte[0]);
 						}
 					}
 					else {
-						Peer.C9.SendResponse(device, requestId, GattStatus.Success, 0, descriptor.GetValue());
+						Peer.Server.SendResponse(device, requestId, GattStatus.Success, 0, descriptor.GetValue());
 					}
 				}
 				else {
-					Peer.C9.SendResponse(device, requestId, GattStatus.Success, 0, descriptor.GetValue());
+					Peer.Server.SendResponse(device, requestId, GattStatus.Success, 0, descriptor.GetValue());
 				}
 			}
 			else {
@@ -97,20 +97,20 @@ namespace App.Resources {
 		}
 
 		public override void OnDescriptorWriteRequest(BluetoothDevice device, int requestId, BluetoothGattDescriptor descriptor, bool preparedWrite, bool responseNeeded, int offset, byte[] value) {
-			if (Peer.C9 != null) {
+			if (Peer.Server != null) {
 				string uuid = descriptor.Uuid.ToString();
 				descriptor.SetValue(value);
 
 				if (responseNeeded && uuid == "00002902-0000-1000-8000-00805f9b34fb") {
-					Peer.C9.SendResponse(device, requestId, GattStatus.Success, 0, new byte[0]);
+					Peer.Server.SendResponse(device, requestId, GattStatus.Success, 0, new byte[0]);
 				}
 
 				if (descriptor.Characteristic.Uuid.ToString() == "00002a4d-0000-1000-8000-00805f9b34fb") {
 					if (value.SequenceEqual(BluetoothGattDescriptor.EnableNotificationValue)) {
-						Peer.Ja(device);
+						Peer.StartNotifying(device);
 					}
 					else if (value.SequenceEqual(BluetoothGattDescriptor.DisableNotificationValue)) {
-						Peer.hB(device);
+						Peer.StopNotifying(device);
 					}
 				}
 			}

@@ -8,18 +8,18 @@ namespace App.Resources {
         ProfileListener profileListener;
 		private HidHost Host { get; set; }
 		private BluetoothAdapter Adapter {
-			get { return PV.Instance.b2; }
+			get { return PV.Instance.Adapter; }
 		}
 		private BluetoothDevice CurrentDevice {
-			get { return (this.Host.SelectedDevice as DeviceWrapper)?.sj; }
+			get { return this.Host.SelectedDevice?.Device; }
 		}
         public bool IsAppRegistered { get; set; } = true;
         bool registrationRequested = true;
         byte[] keyboardReport = new byte[8];
         byte[] mouseReport = new byte[4];
 
-		public HidDeviceManager(HidHost B5) {
-			this.Host = B5;
+		public HidDeviceManager(HidHost host) {
+			this.Host = host;
             if(Build.VERSION.SdkInt >= BuildVersionCodes.P) {
                 profileListener = new ProfileListener(this);
                 Adapter.GetProfileProxy(PV.Instance, profileListener, ProfileType.HidDevice);
@@ -93,7 +93,7 @@ namespace App.Resources {
                 return;
             }
 
-            nU();
+            NotifyStatusChanged();
         }
 
         public void SendKeyboardReport(BluetoothDevice device, byte[] byteBuffer) {
@@ -158,30 +158,30 @@ namespace App.Resources {
 
         public void HandleConnectionState(BluetoothDevice device, ProfileState state) {
             try {
-                this.Host.hn(device, null);
+                this.Host.GetOrAddDevice(device, null);
                 DiscoveredDevice discovered = this.Host.FindDeviceByName(device.Address);
 
                 if(discovered != null) {
                     switch(state) {
                     case ProfileState.Connecting:
-                        discovered.j0 = Alignment.Item1;
+                        discovered.LinkState = Alignment.Item1;
                         break;
                     case ProfileState.Connected:
                         discovered.zt |= Quality.Item1;
-                        discovered.j0 = Alignment.Item2;
+                        discovered.LinkState = Alignment.Item2;
                         break;
                     case ProfileState.Disconnecting:
                         discovered.zt &= ~Quality.Item1;
-                        discovered.j0 = Alignment.Item3;
+                        discovered.LinkState = Alignment.Item3;
                         break;
                     case ProfileState.Disconnected:
                         discovered.zt &= ~Quality.Item1;
-                        discovered.j0 = Alignment.Item0;
+                        discovered.LinkState = Alignment.Item0;
                         break;
                     }
                 }
 
-                nU();
+                NotifyStatusChanged();
             }
             catch (System.Exception) {
             }
@@ -271,6 +271,6 @@ namespace App.Resources {
         public bool Connect(BluetoothDevice device) => hidDevice?.Connect(device) ?? false;
 
         /// <summary>Tells the pages that the state changed.</summary>
-        void nU() => WeakReferenceMessenger.Default.Send(new DeviceStatusMessage(ErrorKind.Item98));
+        void NotifyStatusChanged() => WeakReferenceMessenger.Default.Send(new DeviceStatusMessage(ErrorKind.Item98));
     }
 }

@@ -15,7 +15,7 @@ public class PV : MauiAppCompatActivity, IDialogHandler
     public static PV Instance { get; private set; }
 
     /// <summary>The phone's Bluetooth adapter.</summary>
-    public BluetoothAdapter b2 => BluetoothAdapter.DefaultAdapter;
+    public BluetoothAdapter Adapter => BluetoothAdapter.DefaultAdapter;
 
     internal BillingManager Billing { get; private set; }
 

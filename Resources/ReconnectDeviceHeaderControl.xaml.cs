@@ -2,13 +2,13 @@ namespace App.Resources;
 
 public partial class ReconnectDeviceHeaderControl : StackLayout, IRefreshable
 {
-    private DeviceManagerBase MyApplication => DeviceManagerBase.Instance;
+    private DeviceManagerBase DeviceManager => DeviceManagerBase.Instance;
 
     public ReconnectDeviceHeaderControl()
     {
         InitializeComponent();
         // The text is built once at construction.
-        txtRow1.Text = MyApplication.DisplayTitle + EmbeddedStringTable.Instance[64] + MyApplication.Identifier;
+        txtRow1.Text = DeviceManager.DisplayTitle + EmbeddedStringTable.Instance[64] + DeviceManager.Identifier;
     }
 
     /// <summary>

@@ -7,13 +7,13 @@ public partial class ScanPairNormalDeviceControl : StackLayout, IRefreshable
     private IEventSink wizard;
     private bool stopped;
 
-    private DeviceManagerBase MyApplication => DeviceManagerBase.Instance;
+    private DeviceManagerBase DeviceManager => DeviceManagerBase.Instance;
 
     public ScanPairNormalDeviceControl(IEventSink wizard, DiscoveredDevice dev)
     {
         InitializeComponent();
         this.wizard = wizard;
-        txtRow1.Text = dev.DeviceName + EmbeddedStringTable.Instance[16];
+        txtRow1.Text = dev.Name + EmbeddedStringTable.Instance[16];
         InitializeDone(dev);
     }
 
@@ -24,16 +24,16 @@ public partial class ScanPairNormalDeviceControl : StackLayout, IRefreshable
     private void InitializeDone(DiscoveredDevice dev)
     {
         txtRow2.Text = EmbeddedStringTable.Instance[17];
-        dev.OnConnecting();
+        dev.Connect();
         long ticksWaiting = TimeSpan.FromSeconds(120).Ticks;
         Dispatcher.StartTimer(TimeSpan.FromSeconds(1), () =>
         {
             // Once Refresh has set the flag, returning false stops the timer before any further
             // polling or UI change.
             if (stopped) return false;
-            // The lookup passes the service UUID, not the display name.
-            DiscoveredDevice device = MyApplication.FindDeviceByName(dev.ServiceUuid);
-            if (device == null || !device.Connected)
+            // The lookup passes the device's id, not its display name.
+            DiscoveredDevice device = DeviceManager.FindDeviceByName(dev.DeviceId);
+            if (device == null || !device.IsConnected)
             {
                 ticksWaiting -= TimeSpan.FromSeconds(1).Ticks;
                 if (ticksWaiting > 0)
@@ -42,16 +42,16 @@ public partial class ScanPairNormalDeviceControl : StackLayout, IRefreshable
                     return true;
                 }
 
-                txtRow2.Text = EmbeddedStringTable.Instance[20] + dev.DeviceName;
+                txtRow2.Text = EmbeddedStringTable.Instance[20] + dev.Name;
                 return false;
             }
 
-            txtRow2.Text = dev.DeviceName + EmbeddedStringTable.Instance[18];
+            txtRow2.Text = dev.Name + EmbeddedStringTable.Instance[18];
             // The previous selection is kept so the connection step receives it alongside the
             // newly found device.
-            DiscoveredDevice old = MyApplication.SelectedDevice;
-            MyApplication.SelectedDevice = device;
-            NormalDeviceConnectControl cr = new NormalDeviceConnectControl(wizard, true, dev.NormalProduct, old);
+            DiscoveredDevice old = DeviceManager.SelectedDevice;
+            DeviceManager.SelectedDevice = device;
+            NormalDeviceConnectControl cr = new NormalDeviceConnectControl(wizard, true, dev.Alias, old);
             ((Layout)Parent).Children.Add(cr);
             return false;
         });

@@ -23,7 +23,7 @@ internal class StatusPanelViewModel : ObservableBase
     {
         if (Session != null)
         {
-            StatusText = Session.I9.dH;
+            StatusText = Session.Settings.LayoutId;
             IsStopped = false;
             SetOnlineFlags(true);
             this.IsBusy = false;
@@ -32,34 +32,34 @@ internal class StatusPanelViewModel : ObservableBase
     public void SyncState()
     {
         // Unlike RefreshState, this assumes a selected device and throws when Session is null.
-        StatusText = Session.I9.dH;
+        StatusText = Session.Settings.LayoutId;
         // Flags are re-read only while one of them is set, so a panel whose flags were both
         // cleared stays cleared.
         if (_isOnline || _isOffline)
         {
-            IsOnline = Session.UM;
-            IsOffline = !Session.UM;
-            if (Session.UM)
+            IsOnline = Session.AirMouseEnabled;
+            IsOffline = !Session.AirMouseEnabled;
+            if (Session.AirMouseEnabled)
             {
-                Session.Dk();
+                Session.StartAirMouse();
             }
         }
     }
     public void RefreshAndUpdate()
     {
         RefreshState();
-        if (Session?.UM == true)
-            Session.Dk();
+        if (Session?.AirMouseEnabled == true)
+            Session.StartAirMouse();
     }
     public void Reset()
     {
-        Session.lj();
+        Session.StopAirMouse();
     }
     public void SetOnlineFlags(bool enabled)
     {
-        // Online only when enabled and the device reports UM; offline only when enabled and not
-        // online, so when disabled both flags are false.
-        IsOnline = enabled && Session.UM;
+        // Online only when enabled and the device has the air mouse on; offline only when enabled
+        // and not online, so when disabled both flags are false.
+        IsOnline = enabled && Session.AirMouseEnabled;
         IsOffline = enabled && !IsOnline;
     }
     public void Detach()
@@ -80,10 +80,10 @@ internal class StatusPanelViewModel : ObservableBase
     {
         if (Session != null)
         {
-            if (e.PropertyName == nameof(DiscoveredDevice.UM))
+            if (e.PropertyName == nameof(DiscoveredDevice.AirMouseEnabled))
             {
-                // Passes true only if a flag was already set, so a UM change keeps a cleared panel
-                // cleared.
+                // Passes true only if a flag was already set, so a change of the air mouse keeps a
+                // cleared panel cleared.
                 SetOnlineFlags(IsOffline || IsOnline);
             }
         }

@@ -43,7 +43,7 @@ public class AddDeviceTests
         var laptop = host.Radio.AddComputer("Laptop", "AA:00:00:00:00:02");
         host.Wait(1);
 
-        Assert.Same(laptop, DeviceManagerBase.Instance.SelectedDevice.sj);
+        Assert.Same(laptop, DeviceManagerBase.Instance.SelectedDevice.Device);
         host.Wait(1);
         Assert.True(DeviceManagerBase.Instance.SelectedDevice.IsAuthenticated);
         Assert.Empty(AppHost.All<AddDeviceHeaderControl>(wizard));

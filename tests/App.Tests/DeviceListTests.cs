@@ -54,10 +54,10 @@ public class DeviceListTests
 
         var device = manager.Devices.Single();
         var states = new List<Alignment>();
-        device.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(device.j0)) states.Add(device.j0); };
+        device.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(device.LinkState)) states.Add(device.LinkState); };
         device.Connect();
         Assert.Equal(new[] { Alignment.Item1, Alignment.Item2 }, states);
-        Assert.True(device.LoadLogin);
+        Assert.True(device.IsAuthenticated);
 
         var page = host.OpenDevice("Desk");
         host.Click(AppHost.All<ImageButton>((Element)Shell.GetTitleView(page)).ElementAt(2));
@@ -95,7 +95,7 @@ public class DeviceListTests
         var manager = DeviceManagerBase.Instance;
 
         Assert.False(manager.IsEnabled);
-        Assert.NotNull(manager.Gatt.C9);
+        Assert.NotNull(manager.Gatt.Server);
         Assert.Equal(ConnectionMode.Item1, manager.Devices.Single().ConnectionMode);
 
         host.Click(ScanToggle(host.Page));

@@ -64,12 +64,12 @@ public class GattTests
         manager.StartScan();
         var device = manager.Devices.Single();
         device.ConnectionMode = ConnectionMode.Item1;
-        Assert.Null(manager.Gatt.C9);
+        Assert.Null(manager.Gatt.Server);
 
         device.Connect();
-        Assert.NotNull(manager.Gatt.C9);
-        Assert.Equal(Bond.Bonded, device.sj.BondState);
-        device.sj.ConnectGatt();
+        Assert.NotNull(manager.Gatt.Server);
+        Assert.Equal(Bond.Bonded, device.Device.BondState);
+        device.Device.ConnectGatt();
         Assert.True(device.IsAuthenticated);
     }
 }
