@@ -35,18 +35,18 @@ namespace App.Resources
                 // The query value is comma-separated: parts 0 to 3 select the store, and the last
                 // part is the key id used for both text and image.
                 var parts = this.parameters.Split(',');
-                store = AppState.Catalog.QN(parts[0])
-                    .Fa(int.Parse(parts[1]))
-                    .eY(int.Parse(parts[2]))
-                    .Yc(int.Parse(parts[3]));
+                store = AppState.Catalog.LoadKeyboard(parts[0])
+                    .Block(int.Parse(parts[1]))
+                    .Row(int.Parse(parts[2]))
+                    .Key(int.Parse(parts[3]));
                 var id = int.Parse(parts.Last());
-                var text = this.store.A6((StatusCode)id);
+                var text = this.store.GetText((StatusCode)id);
                 if (!string.IsNullOrEmpty(text))
                 {
                     this.txtEntry.Text = text;
                 }
 
-                text = this.store.JI(id);
+                text = this.store.GetImage(id);
                 if (!string.IsNullOrEmpty(text))
                 {
                     this.imageName = text;
@@ -70,8 +70,8 @@ namespace App.Resources
             if (!string.IsNullOrWhiteSpace(this.txtEntry.Text) || !string.IsNullOrWhiteSpace(this.imageName))
             {
                 int id = int.Parse(this.parameters.Split(',').Last());
-                this.store.pQ(id, this.imageName);
-                this.store.Kc((StatusCode)id, this.txtEntry.Text);
+                this.store.SetImage(id, this.imageName);
+                this.store.SetText((StatusCode)id, this.txtEntry.Text);
                 this.txtEntry.IsEnabled = false;
 
                 // A one-second one-shot timer delays navigation back; returning false stops it

@@ -73,10 +73,6 @@ public class DataSourceRegistry
     /// <summary>The layout of that id; the built-in one when there is none.</summary>
     public KeyboardLayout LoadKeyboard(string id) => Layouts.FirstOrDefault(l => l.Id == id) ?? BuiltIn();
 
-    public KeyboardLayout GetLayout(string id) => LoadKeyboard(id);
-
-    public KeyboardLayout QN(string id) => LoadKeyboard(id);
-
     /// <summary>A new layout of one block with that many rows and columns of keys.</summary>
     public KeyboardLayout CreateKeyboard(string name, int rows, int columns)
     {

@@ -17,8 +17,8 @@ namespace App.Resources {
                 var parts = navigationArgs.Split(',');
                 // Expects at least four comma-separated integers after the first field, e.g.
                 // "x,1,2,3"; a shorter or non-numeric value throws here.
-                ContentSource source = AppState.Catalog.QN(parts[0]).Fa(int.Parse(parts[1])).eY(int.Parse(parts[2]));
-                BindingContext = source.Yc(int.Parse(parts[3]));
+                ContentSource source = AppState.Catalog.LoadKeyboard(parts[0]).Block(int.Parse(parts[1])).Row(int.Parse(parts[2]));
+                BindingContext = source.Key(int.Parse(parts[3]));
             }
         }
 

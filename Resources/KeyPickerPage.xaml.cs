@@ -34,7 +34,7 @@ public partial class KeyPickerPage : ContentPage
     {
         var parts = owner.Split(',');
         if (parts.Length < 4) return AppState.Catalog.GetShortcutKey(owner);
-        return AppState.Catalog.QN(parts[0]).Fa(int.Parse(parts[1])).eY(int.Parse(parts[2])).Yc(int.Parse(parts[3]));
+        return AppState.Catalog.LoadKeyboard(parts[0]).Block(int.Parse(parts[1])).Row(int.Parse(parts[2])).Key(int.Parse(parts[3]));
     }
 
     async void OnPicked(object sender, SelectionChangedEventArgs e)

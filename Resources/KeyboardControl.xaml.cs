@@ -91,7 +91,7 @@ public partial class KeyboardControl
         {
             kbdLayout.Children.Clear();
             // 获取虚拟按键设置            
-            var layout = DataSourceRegistry.Instance.GetLayout(LayoutName);
+            var layout = DataSourceRegistry.Instance.LoadKeyboard(LayoutName);
             foreach (KeyBlock block in layout.Blocks)
             {
                 // 在循环中创建一个新的Grid实例

@@ -52,8 +52,6 @@ public class KeyCell : KeySlots
     public Dictionary<int, string> Texts { get; set; } = new();
     public Dictionary<int, string> Images { get; set; } = new();
 
-    [JsonIgnore] public int Span => ColumnSpan;
-
     [JsonIgnore] public KeyCode Code => Key(13) ?? KeyCode.Item0;
     [JsonIgnore] public KeyCode ShiftCode => Key(14) ?? Code;
     [JsonIgnore] public KeyCode FnCode => Key(18) ?? Code;
@@ -63,10 +61,6 @@ public class KeyCell : KeySlots
     [JsonIgnore] public ImageSource ShiftImage => Face(7);
     [JsonIgnore] public ImageSource FnImage => Face(8);
     [JsonIgnore] public ImageSource FnShiftImage => Face(9);
-    [JsonIgnore] public ImageSource ImageSource => Image;
-    [JsonIgnore] public ImageSource ImageShift => ShiftImage;
-    [JsonIgnore] public ImageSource Fn => FnImage;
-    [JsonIgnore] public ImageSource FnShift => FnShiftImage;
 
     /// <summary>
     /// A face is the slot's image when one is set, else its text. A state with neither shows the
@@ -101,17 +95,17 @@ public class KeyCell : KeySlots
         }
     }
 
-    internal string A6(StatusCode slot) => Texts.TryGetValue((int)slot, out var text) ? text : null;
+    internal string GetText(StatusCode slot) => Texts.TryGetValue((int)slot, out var text) ? text : null;
 
-    internal void Kc(StatusCode slot, string text)
+    internal void SetText(StatusCode slot, string text)
     {
         Texts[(int)slot] = text;
         OnPropertyChanged(nameof(vp));
     }
 
-    public string JI(int slot) => Images.TryGetValue(slot, out var image) ? image : null;
+    public string GetImage(int slot) => Images.TryGetValue(slot, out var image) ? image : null;
 
-    public void pQ(int slot, string image)
+    public void SetImage(int slot, string image)
     {
         Images[slot] = image;
         OnPropertyChanged(nameof(vp));
@@ -123,9 +117,7 @@ public class KeyQuery
 {
     public List<KeyCell> Keys { get; set; } = new();
 
-    [JsonIgnore] public List<KeyCell> Columns => Keys;
-
-    public KeyCell Yc(int key) => Keys[key];
+    public KeyCell Key(int key) => Keys[key];
 }
 
 /// <summary>One block of rows, shown as one grid.</summary>
@@ -135,11 +127,9 @@ public class KeyBlock
     public double RowHeight { get; set; } = 40;
     public List<KeyQuery> Rows { get; set; } = new();
 
-    [JsonIgnore] public double Spacing => ColumnSpacing;
-    [JsonIgnore] public double Height => RowHeight;
     [JsonIgnore] public int RowCount => Rows.Count;
 
-    public KeyQuery eY(int row) => Rows[row];
+    public KeyQuery Row(int row) => Rows[row];
 }
 
 /// <summary>A keyboard layout: its blocks of keys, listed by name.</summary>
@@ -157,11 +147,7 @@ public class KeyboardLayout : ObservableBase, IComparable
 
     public List<KeyBlock> Blocks { get; set; } = new();
 
-    [JsonIgnore] public List<KeyBlock> Rows => Blocks;
-
-    public KeyBlock Row(int block) => Blocks[block];
-
-    public KeyBlock Fa(int block) => Blocks[block];
+    public KeyBlock Block(int block) => Blocks[block];
 
     [JsonIgnore]
     public ICommand DeleteCommand => new Command(() => DataSourceRegistry.Instance.Delete(this));

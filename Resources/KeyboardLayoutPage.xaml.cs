@@ -67,10 +67,10 @@ public partial class KeyboardDesignPage : ContentPage
         designLayout.IsVisible = true;
         txtName.Text = keyboard.Name;
         int r = 0;
-        foreach (var row in keyboard.Rows)
+        foreach (var row in keyboard.Blocks)
         {
-            Grid grid = new() { ColumnSpacing = row.Spacing, RowSpacing = 1 };
-            double height = row.Height;
+            Grid grid = new() { ColumnSpacing = row.ColumnSpacing, RowSpacing = 1 };
+            double height = row.RowHeight;
 
             // One RowDefinition of the row's fixed height is added per row count; each cell's
             // RowSpan must stay within this count.
@@ -85,28 +85,28 @@ public partial class KeyboardDesignPage : ContentPage
                 // line is placed on the first line's column widths.
                 if (!rdt)
                 {
-                    foreach (KeyCell i in info.Columns)
+                    foreach (KeyCell i in info.Keys)
                         grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(i.Width, i.IsStar ? GridUnitType.Star : GridUnitType.Absolute) });
                     rdt = true;
                 }
 
                 int l = 0;  //left
                 int k = 0;  //Key
-                foreach (KeyCell i in info.Columns)
+                foreach (KeyCell i in info.Keys)
                 {
                     ImageButton btn = new()
                     {
-                        Source = i.ImageSource,
+                        Source = i.Image,
                         CommandParameter = $"{r},{c},{k}",
                         Aspect = Aspect.AspectFit,
                         BackgroundColor = Colors.LightGray
                     };
 
                     btn.Clicked += OnImageButtonClick;
-                    grid.Children.Add(btn.Column(l).ColumnSpan(i.Span).Row(c).RowSpan(i.RowSpan));
+                    grid.Children.Add(btn.Column(l).ColumnSpan(i.ColumnSpan).Row(c).RowSpan(i.RowSpan));
                     // The next key starts after this key's span, so a key spanning 2 from column 0
                     // puts the next key at column 2.
-                    l += i.Span;
+                    l += i.ColumnSpan;
                     k++;
                 }
                 c++;
@@ -137,23 +137,23 @@ public partial class KeyboardDesignPage : ContentPage
             // Buttons were added row by row in column order, so flattening the cells in the same
             // order lines list index t up with grid child t; an extra child in the grid would
             // shift every match.
-            var list = keyboard.Row(i).Rows.SelectMany(r => r.Columns).ToList();
+            var list = keyboard.Block(i).Rows.SelectMany(r => r.Keys).ToList();
             for (int t = 0; t < grid.Children.Count; t++)
             {
                 ImageButton btn = grid.Children[t] as ImageButton;
                 if (fn)
                 {
                     if (shift)
-                        btn.Source = list[t].FnShift;
+                        btn.Source = list[t].FnShiftImage;
                     else
-                        btn.Source = list[t].Fn;
+                        btn.Source = list[t].FnImage;
                 }
                 else
                 {
                     if (shift)
-                        btn.Source = list[t].ImageShift;
+                        btn.Source = list[t].ShiftImage;
                     else
-                        btn.Source = list[t].ImageSource;
+                        btn.Source = list[t].Image;
                 }
             }
         }

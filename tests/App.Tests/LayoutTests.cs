@@ -86,7 +86,7 @@ public class LayoutTests
         host.Click(AppHost.All<ImageButton>((Layout)host.Page.FindByName("kbdLayout")).First());
         var keyPage = Assert.IsType<KeyDesignPage>(host.Page);
         var cell = (KeyCell)keyPage.BindingContext;
-        Assert.Same(layout.Fa(0).eY(0).Yc(0), cell);
+        Assert.Same(layout.Block(0).Row(0).Key(0), cell);
 
         host.Click(AppHost.All<ImageButton>(keyPage).Single(b => (string)b.CommandParameter == "6"));
         var textPage = Assert.IsType<ChangeTextPage>(host.Page);
@@ -95,8 +95,8 @@ public class LayoutTests
         host.Click(AppHost.All<Button>(textPage).First());
         host.Click(AppHost.All<Button>(textPage).First()); // a second pick, cancelled
         Toolbar();
-        Assert.Equal("Hi", cell.A6(StatusCode.Item6));
-        Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(Path.Combine(host.DataFolder, cell.JI(6))));
+        Assert.Equal("Hi", cell.GetText(StatusCode.Item6));
+        Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(Path.Combine(host.DataFolder, cell.GetImage(6))));
 
         host.Go("..");
         host.Click(AppHost.All<ImageButton>(keyPage).Single(b => (string)b.CommandParameter == "13"));

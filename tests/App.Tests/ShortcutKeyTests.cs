@@ -32,7 +32,7 @@ public class ShortcutKeyTests
         var shortcut = DataSourceRegistry.Instance.Lc.Single();
         Assert.Equal("Copy", shortcut.tpZ);
         desk.ConnectHid();
-        DataSourceRegistry.Instance.GetLayout("1").Blocks[1].Rows[4].Keys.Single(k => k.Code == KeyCode.Item254).Macro = shortcut.id;
+        DataSourceRegistry.Instance.LoadKeyboard("1").Blocks[1].Rows[4].Keys.Single(k => k.Code == KeyCode.Item254).Macro = shortcut.id;
         var device = host.OpenDevice("Desk");
         host.Tap(AppHost.Key(host.ShowKeyboard(device), KeyCode.Item254));
         Assert.Equal(new byte[] { 1, 0, 6, 0, 0, 0, 0, 0 }, desk.Reports[^2].Data);
