@@ -132,13 +132,14 @@ public partial class AirMouseControl : FlexLayout {
 
 
 
-    private void SendMouseData(byte x = 0, byte y = 0, byte mw = 0, bool f1 = false, bool sendOptButton = false) {
+    private void SendMouseData(byte x = 0, byte y = 0, byte wheel = 0, bool click = false, bool sendOptButton = false) {
         try {
-            var m = new byte[] {0,x,y,mw};
+            var m = new byte[] {0,x,y,wheel};
             
             byte b = 0;
-            // f1 forces the left bit so the level button can click without the button being held.
-            if (LeftButton.IsPressed | f1)
+            // click forces the left bit so the level button can click without the button being
+            // held.
+            if (LeftButton.IsPressed | click)
                 b |= 0b00000001;
 
             if (RightButton.IsPressed)

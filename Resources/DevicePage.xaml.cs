@@ -6,13 +6,13 @@ namespace App.Resources;
 [XamlCompilation(XamlCompilationOptions.Compile)]
 public partial class DevicePage : ContentPage
 {
-    StatusPanelViewModel CM;
+    StatusPanelViewModel viewModel;
 
     public DevicePage()
 	{
 	    InitializeComponent();
 
-		BindingContext = CM = new StatusPanelViewModel();
+		BindingContext = viewModel = new StatusPanelViewModel();
 
     }
 
@@ -23,7 +23,7 @@ public partial class DevicePage : ContentPage
         WeakReferenceMessenger.Default.Register<DeviceStatusMessage>(this, OnStatusMessage);
 
         base.OnAppearing();
-        CM.RefreshAndUpdate();
+        viewModel.RefreshAndUpdate();
     }
     protected override void OnNavigatedFrom(NavigatedFromEventArgs args)
     {
@@ -32,11 +32,11 @@ public partial class DevicePage : ContentPage
     }
     protected override async void OnNavigatedTo(NavigatedToEventArgs args)
     {
-        if (!CM.Session.IsAuthenticated)
+        if (!viewModel.Session.IsAuthenticated)
         {
             // Without a login the connect page is shown modally; its callback closes it and syncs
             // state.
-            await Navigation.PushModalAsync(new ConnectDevicePage(CM.Session, async () => {
+            await Navigation.PushModalAsync(new ConnectDevicePage(viewModel.Session, async () => {
                 try
                 {
                     // The pop can throw if the modal is already gone; state is synced regardless.
@@ -46,7 +46,7 @@ public partial class DevicePage : ContentPage
                 {
 
                 }
-                CM.SyncState();
+                viewModel.SyncState();
 
             }));
 
@@ -61,7 +61,7 @@ public partial class DevicePage : ContentPage
     protected override void OnDisappearing()
     {
         WeakReferenceMessenger.Default.Unregister<DeviceStatusMessage>(this);
-        CM.Reset();
+        viewModel.Reset();
         
         base.OnDisappearing();
 
@@ -74,10 +74,10 @@ public partial class DevicePage : ContentPage
         switch (kind)
         {
             case ErrorKind.Item97:
-                CM.Reset();
+                viewModel.Reset();
                 break;
             case ErrorKind.Item98:
-                CM.RefreshAndUpdate();
+                viewModel.RefreshAndUpdate();
                 break;
         }
     }
@@ -88,9 +88,9 @@ public partial class DevicePage : ContentPage
 
         if (grid is not null)
         {
-            CM.ContentSize = new Size(grid.Width, grid.Height);
+            viewModel.ContentSize = new Size(grid.Width, grid.Height);
             // The header starts at the full grid size until BindDevice narrows it.
-            CM.HeaderSize = CM.ContentSize;
+            viewModel.HeaderSize = viewModel.ContentSize;
             BindDevice();
 
         }
@@ -99,9 +99,9 @@ public partial class DevicePage : ContentPage
     private void OnKeyboardSizeChanged(object sender, EventArgs e)
     {
         // Keyboard size only matters while the keyboard is shown.
-        if (CM.IsStopped)
+        if (viewModel.IsStopped)
         {
-            CM.FooterSize = new Size(((StackLayout)sender).Width, ((StackLayout)sender).Height);
+            viewModel.FooterSize = new Size(((StackLayout)sender).Width, ((StackLayout)sender).Height);
             BindDevice();
 
         }
@@ -109,21 +109,21 @@ public partial class DevicePage : ContentPage
 
     private void OnMouseClicked(object sender, EventArgs e)
     {
-        if (CM.Session.IsAuthenticated)
+        if (viewModel.Session.IsAuthenticated)
         {
-            CM.IsStopped = false;
-            CM.SetOnlineFlags(true);
+            viewModel.IsStopped = false;
+            viewModel.SetOnlineFlags(true);
           
         }
 
     }
     private void OnKeyboardClicked(object sender, EventArgs e)
     {
-        if (CM.Session.IsAuthenticated)
+        if (viewModel.Session.IsAuthenticated)
         {
             // Flags go off before IsStopped is set so BindDevice decides the final flags.
-            CM.SetOnlineFlags(false);
-            CM.IsStopped = true;
+            viewModel.SetOnlineFlags(false);
+            viewModel.IsStopped = true;
             BindDevice();
 
 
@@ -133,7 +133,7 @@ public partial class DevicePage : ContentPage
     {
            
 
-             await Navigation.PushModalAsync(new DeviceSettingPage(CM.Session, async () => {
+             await Navigation.PushModalAsync(new DeviceSettingPage(viewModel.Session, async () => {
                     try
                     {
                         await Navigation.PopModalAsync();
@@ -142,7 +142,7 @@ public partial class DevicePage : ContentPage
                     {
 
                     }
-                    CM.SyncState();
+                    viewModel.SyncState();
 
                 }));
         
@@ -158,23 +158,23 @@ public partial class DevicePage : ContentPage
     /// </summary>
     private void BindDevice()
 	{
-		if(CM.Session.IsAuthenticated && CM.IsStopped)
+		if(viewModel.Session.IsAuthenticated && viewModel.IsStopped)
 		{
 			// Only enter the keyboard layout when more than 200 units remain above the keyboard; a
 			// smaller gap switches the flags off instead.
-			if(CM.ContentSize.Height - CM.FooterSize.Height>200)
+			if(viewModel.ContentSize.Height - viewModel.FooterSize.Height>200)
 			{
                 // Height left for the pointer area: the grid minus the keyboard minus the 50-unit
                 // bottom bar, e.g. 800 - 300 - 50 = 450.
-                CM.MeasuredSize = new Size(CM.ContentSize.Width, CM.ContentSize.Height - CM.FooterSize.Height-50);
-                CM.HeaderSize = CM.MeasuredSize;
-                CM.SetOnlineFlags(true);
-                CM.IsBusy = true;
+                viewModel.MeasuredSize = new Size(viewModel.ContentSize.Width, viewModel.ContentSize.Height - viewModel.FooterSize.Height-50);
+                viewModel.HeaderSize = viewModel.MeasuredSize;
+                viewModel.SetOnlineFlags(true);
+                viewModel.IsBusy = true;
 
             }
 			else
 			{
-                CM.SetOnlineFlags(false);
+                viewModel.SetOnlineFlags(false);
 
 
             }

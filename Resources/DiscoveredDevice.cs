@@ -59,13 +59,13 @@ public class DiscoveredDevice : ObservableBase, ISensorEventListener
     public ConnectionMode ConnectionMode
     {
         get => connectionMode;
-        set => lvProperty(ref connectionMode, value, nameof(ConnectionMode), null);
+        set => SetProperty(ref connectionMode, value, nameof(ConnectionMode), null);
     }
 
     public Quality zt
     {
         get => quality;
-        set => lvProperty(ref quality, value, nameof(zt), () => OnPropertyChanged(nameof(Quality)));
+        set => SetProperty(ref quality, value, nameof(zt), () => OnPropertyChanged(nameof(Quality)));
     }
 
     public Quality Quality => zt;
@@ -73,7 +73,7 @@ public class DiscoveredDevice : ObservableBase, ISensorEventListener
     public Alignment LinkState
     {
         get => alignment;
-        set => lvProperty(ref alignment, value, nameof(LinkState), () => OnPropertyChanged(nameof(State)));
+        set => SetProperty(ref alignment, value, nameof(LinkState), () => OnPropertyChanged(nameof(State)));
     }
 
     public ConnectionState State => (ConnectionState)LinkState;
@@ -87,7 +87,7 @@ public class DiscoveredDevice : ObservableBase, ISensorEventListener
     public bool AirMouseEnabled
     {
         get => airMouse;
-        set => lvProperty(ref airMouse, value, nameof(AirMouseEnabled), null);
+        set => SetProperty(ref airMouse, value, nameof(AirMouseEnabled), null);
     }
 
     /// <summary>Pairs with the computer and connects to it on its profile.</summary>

@@ -142,7 +142,7 @@ public class KeyboardLayout : ObservableBase, IComparable
     public string Name
     {
         get => name;
-        set => lvProperty(ref name, value, nameof(Name), null);
+        set => SetProperty(ref name, value, nameof(Name), null);
     }
 
     public List<KeyBlock> Blocks { get; set; } = new();
@@ -184,13 +184,13 @@ public class MacroExpander : KeySlots
     public string tpZ
     {
         get => name;
-        set => lvProperty(ref name, value, nameof(tpZ), null);
+        set => SetProperty(ref name, value, nameof(tpZ), null);
     }
 
     public string QPC
     {
         get => description;
-        set => lvProperty(ref description, value, nameof(QPC), null);
+        set => SetProperty(ref description, value, nameof(QPC), null);
     }
 
     [JsonIgnore]

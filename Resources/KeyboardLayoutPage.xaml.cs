@@ -77,17 +77,17 @@ public partial class KeyboardDesignPage : ContentPage
             for (int i = row.RowCount; i > 0; i--)
                 grid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(height) });
 
-            bool rdt = false;   //Row Definition
+            bool columnsDefined = false;
             int c = 0;  //Row
             foreach (KeyQuery info in row.Rows)
             {
                 // Column definitions are taken only from the first line of cells, so every later
                 // line is placed on the first line's column widths.
-                if (!rdt)
+                if (!columnsDefined)
                 {
                     foreach (KeyCell i in info.Keys)
                         grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(i.Width, i.IsStar ? GridUnitType.Star : GridUnitType.Absolute) });
-                    rdt = true;
+                    columnsDefined = true;
                 }
 
                 int l = 0;  //left

@@ -4,12 +4,12 @@ using CommunityToolkit.Mvvm.Messaging.Messages;
 namespace App.Resources;
 
 /// <summary>
-/// Base of the app's bindable models: lvProperty stores a value, runs the callback and raises the
+/// Base of the app's bindable models: SetProperty stores a value, runs the callback and raises the
 /// change notice, only when the value changed.
 /// </summary>
 public class ObservableBase : ObservableObject
 {
-    protected bool lvProperty<T>(ref T field, T value, string propertyName, Action callback)
+    protected bool SetProperty<T>(ref T field, T value, string propertyName, Action callback)
     {
         if (EqualityComparer<T>.Default.Equals(field, value)) return false;
         field = value;

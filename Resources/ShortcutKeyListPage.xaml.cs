@@ -40,12 +40,12 @@ public partial class ShortcutKeyListPage : ContentPage
 		object sender,
 		SelectionChangedEventArgs e)
 	{
-		MacroExpander? si = e.CurrentSelection.FirstOrDefault()
+		MacroExpander? selected = e.CurrentSelection.FirstOrDefault()
 			as MacroExpander;
 
-		// Clearing SelectedItem re-raises this handler with an empty selection, which si being
-		// null skips.
-		if (si != null)
+		// Clearing SelectedItem re-raises this handler with an empty selection, which the null
+		// check skips.
+		if (selected != null)
 		{
 			(sender as CollectionView)!.SelectedItem
 				= null;
@@ -55,7 +55,7 @@ public partial class ShortcutKeyListPage : ContentPage
 			layoutList.SelectionMode
 				= SelectionMode.None;
 
-			string url = $"{nameof(ShortcutKeyPage)}?TK={si.id}";
+			string url = $"{nameof(ShortcutKeyPage)}?TK={selected.id}";
 			await Shell.Current.GoToAsync(url);
 		}
 	}
@@ -69,11 +69,11 @@ public partial class ShortcutKeyListPage : ContentPage
 
 		// The new item gets its id before navigating, so the detail page opens it by id like an
 		// existing one.
-		MacroExpander si =
+		MacroExpander selected =
 			AppState.Catalog
 				.AddNewItem();
 
-		string url = $"{nameof(ShortcutKeyPage)}?TK={si.id}";
+		string url = $"{nameof(ShortcutKeyPage)}?TK={selected.id}";
 		await Shell.Current.GoToAsync(url);
 	}
 }

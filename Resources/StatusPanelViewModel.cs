@@ -93,27 +93,27 @@ internal class StatusPanelViewModel : ObservableBase
     public bool IsBusy
     {
         get => _isBusy;
-        set => this.lvProperty(ref _isBusy, value, nameof(IsBusy), null);
+        set => this.SetProperty(ref _isBusy, value, nameof(IsBusy), null);
     }
     public bool IsStopped
     {
         get => _isStopped;
-        set => this.lvProperty(ref _isStopped, value, nameof(IsStopped), null);
+        set => this.SetProperty(ref _isStopped, value, nameof(IsStopped), null);
     }
     public bool IsOffline
     {
         get => _isOffline;
-        set => this.lvProperty(ref _isOffline, value, nameof(IsOffline), null);
+        set => this.SetProperty(ref _isOffline, value, nameof(IsOffline), null);
     }
     public bool IsOnline
     {
         get => _isOnline;
-        set => this.lvProperty(ref _isOnline, value, nameof(IsOnline), null);
+        set => this.SetProperty(ref _isOnline, value, nameof(IsOnline), null);
     }
     public Microsoft.Maui.Graphics.Size ContentSize
     {
         get => _contentSize;
-        set => this.lvProperty(ref _contentSize, value, nameof(ContentSize), null);
+        set => this.SetProperty(ref _contentSize, value, nameof(ContentSize), null);
     }
     /// <summary>
     /// Raises no change notice, unlike the other sizes.
@@ -122,22 +122,22 @@ internal class StatusPanelViewModel : ObservableBase
     public Microsoft.Maui.Graphics.Size HeaderSize
     {
         get => _headerSize;
-        set => this.lvProperty(ref _headerSize, value, nameof(HeaderSize), null);
+        set => this.SetProperty(ref _headerSize, value, nameof(HeaderSize), null);
     }
     public Microsoft.Maui.Graphics.Size FooterSize
     {
         get => _footerSize;
-        set => this.lvProperty(ref _footerSize, value, nameof(FooterSize), null);
+        set => this.SetProperty(ref _footerSize, value, nameof(FooterSize), null);
     }
     public bool HasChanges
     {
         get => _hasChanges;
-        set => this.lvProperty(ref _hasChanges, value, nameof(HasChanges), null);
+        set => this.SetProperty(ref _hasChanges, value, nameof(HasChanges), null);
     }
     public string StatusText
     {
         get => _statusText;
-        set => this.lvProperty(ref _statusText, value, nameof(StatusText), null);
+        set => this.SetProperty(ref _statusText, value, nameof(StatusText), null);
     }
     
 }
