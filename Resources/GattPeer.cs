@@ -11,11 +11,11 @@ namespace App.Resources;
 class GattPeer
 {
     const string HidService = "00001812-0000-1000-8000-00805f9b34fb";
-    const string Report = "00002a4d-0000-1000-8000-00805f9b34fb";
-    const string ReportMap = "00002a4b-0000-1000-8000-00805f9b34fb";
-    const string HidInformation = "00002a4a-0000-1000-8000-00805f9b34fb";
-    const string ReportReference = "00002908-0000-1000-8000-00805f9b34fb";
-    const string ClientConfiguration = "00002902-0000-1000-8000-00805f9b34fb";
+    internal const string Report = "00002a4d-0000-1000-8000-00805f9b34fb";
+    internal const string ReportMap = "00002a4b-0000-1000-8000-00805f9b34fb";
+    internal const string HidInformation = "00002a4a-0000-1000-8000-00805f9b34fb";
+    internal const string ReportReference = "00002908-0000-1000-8000-00805f9b34fb";
+    internal const string ClientConfiguration = "00002902-0000-1000-8000-00805f9b34fb";
 
     readonly DeviceManagerBase manager;
     readonly HashSet<string> notifying = new();

@@ -29,10 +29,10 @@ namespace App.Resources {
 
 			if (Peer.Server != null) {
 				string uuid = characteristic.Uuid.ToString().ToLowerInvariant();
-				if ("00002a4d-0000-1000-8000-00805f9b34fb" == uuid) {
+				if (GattPeer.Report == uuid) {
 					Peer.Server.SendResponse(device, requestId, GattStatus.Success, 0, new byte[0]);
 				}
-				else if ("00002a4b-0000-1000-8000-00805f9b34fb" == uuid) {
+				else if (GattPeer.ReportMap == uuid) {
 					if (offset == 0) {
 						Peer.Server.SendResponse(device, requestId, GattStatus.Success, 0, HidConfiguration.HidReportDescriptor);
 						return;
@@ -48,7 +48,7 @@ namespace App.Resources {
 
 					Peer.Server.SendResponse(device, requestId, GattStatus.Success, offset, null);
 				}
-				else if ("00002a4a-0000-1000-8000-00805f9b34fb" == uuid) {
+				else if (GattPeer.HidInformation == uuid) {
 					Peer.Server.SendResponse(device, requestId, GattStatus.Success, 0, new byte[]{
 						(byte) 0x11, (byte) 0x01, (byte) 0x00, (byte) 0x03
 					});
@@ -66,13 +66,13 @@ namespace App.Resources {
 				string uuid = descriptor.Uuid.ToString();
 
 				var characteristicUuid = descriptor.Characteristic.Uuid.ToString();
-				if (characteristicUuid == "00002a4d-0000-1000-8000-00805f9b34fb") {
-					if ("00002908-0000-1000-8000-00805f9b34fb" == uuid) {
+				if (characteristicUuid == GattPeer.Report) {
+					if (GattPeer.ReportReference == uuid) {
 						Peer.Server.SendResponse(device, requestId, GattStatus.Success, 0, new byte[]{
 							(byte) 0x00, (byte)0x01
 						});
 					}
-					else if (uuid == "00002902-0000-1000-8000-00805f9b34fb") {
+					else if (uuid == GattPeer.ClientConfiguration) {
 						if (Peer.IsNotifying(device)) {
 							Peer.Server.SendResponse(device, requestId, GattStatus.Success, 0, BluetoothGattDescriptor.EnableNotificationValue.ToArray());
 						}
@@ -101,11 +101,11 @@ namespace App.Resources {
 				string uuid = descriptor.Uuid.ToString();
 				descriptor.SetValue(value);
 
-				if (responseNeeded && uuid == "00002902-0000-1000-8000-00805f9b34fb") {
+				if (responseNeeded && uuid == GattPeer.ClientConfiguration) {
 					Peer.Server.SendResponse(device, requestId, GattStatus.Success, 0, new byte[0]);
 				}
 
-				if (descriptor.Characteristic.Uuid.ToString() == "00002a4d-0000-1000-8000-00805f9b34fb") {
+				if (descriptor.Characteristic.Uuid.ToString() == GattPeer.Report) {
 					if (value.SequenceEqual(BluetoothGattDescriptor.EnableNotificationValue)) {
 						Peer.StartNotifying(device);
 					}
