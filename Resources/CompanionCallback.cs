@@ -4,8 +4,8 @@ using Android.Content;
 namespace App.Resources {
 	class CompanionCallback : CompanionDeviceManager.Callback {
 		private IDialogHandler handler;
-		public CompanionCallback(IDialogHandler a) {
-			handler = a;
+		public CompanionCallback(IDialogHandler handler) {
+			this.handler = handler;
 		}
 		public override void OnAssociationPending(IntentSender intentSender) {
 			base.OnAssociationPending(intentSender);

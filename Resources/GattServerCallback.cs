@@ -7,9 +7,9 @@ namespace App.Resources {
 		private HidHost Host { get; set; }
 
 		internal GattPeer Peer { get; set; }
-		public GattServerCallback(GattPeer a, HidHost host) {
+		public GattServerCallback(GattPeer peer, HidHost host) {
 			this.Host = host;
-			this.Peer = a;
+			this.Peer = peer;
 		}
 		public override void OnConnectionStateChange(BluetoothDevice device, ProfileState status, ProfileState newState) {
 			base.OnConnectionStateChange(device, status, newState);
@@ -50,7 +50,7 @@ namespace App.Resources {
 				}
 				else if (GattPeer.HidInformation == uuid) {
 					Peer.Server.SendResponse(device, requestId, GattStatus.Success, 0, new byte[]{
-						(byte) 0x11, (byte) 0x01, (byte) 0x00, (byte) 0x03
+						0x11, 0x01, 0x00, 0x03
 					});
 				}
 				else {
@@ -69,7 +69,7 @@ namespace App.Resources {
 				if (characteristicUuid == GattPeer.Report) {
 					if (GattPeer.ReportReference == uuid) {
 						Peer.Server.SendResponse(device, requestId, GattStatus.Success, 0, new byte[]{
-							(byte) 0x00, (byte)0x01
+							0x00, 0x01
 						});
 					}
 					else if (uuid == GattPeer.ClientConfiguration) {

@@ -250,8 +250,8 @@ namespace App.Resources {
         }
         public class HidDeviceCallback : BluetoothHidDevice.Callback {
             public HidDeviceManager Manager { get; set; }
-            public HidDeviceCallback(HidDeviceManager a) {
-                this.Manager = a;
+            public HidDeviceCallback(HidDeviceManager manager) {
+                this.Manager = manager;
             }
             public override void OnConnectionStateChanged(BluetoothDevice device, ProfileState state) {
                 base.OnConnectionStateChanged(device, state);

@@ -3,8 +3,8 @@ using Android.Content;
 namespace App.Resources {
 	class ReceiverForwarder : BroadcastReceiver {
 		private IIntentReceiver receiver;
-		public ReceiverForwarder(IIntentReceiver a) {
-			receiver = a;
+		public ReceiverForwarder(IIntentReceiver receiver) {
+			this.receiver = receiver;
 		}
 		public override void OnReceive(Context context, Intent intent) {
 			try {
