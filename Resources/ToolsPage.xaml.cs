@@ -38,7 +38,7 @@ public partial class ToolsPage : ContentPage
             switch (item.ToolId)
             {
                 case 0:
-                    await OpenPrimaryToolAsync(sender, e);
+                    await OpenShortcutKeysAsync(sender, e);
                     break;
                 case 1:
                     await OpenKeyboardLayoutsAsync(sender, e);
@@ -49,7 +49,7 @@ public partial class ToolsPage : ContentPage
         }
     }
 
-    async Task OpenPrimaryToolAsync(object sender, EventArgs e)
+    async Task OpenShortcutKeysAsync(object sender, EventArgs e)
     {
         // Without access, a notice is shown and no navigation happens.
         if (!AccessChecker.IsGranted(ImageFormat.Item2))
