@@ -100,8 +100,6 @@ public class DataSourceRegistry
 
     public MacroExpander GetShortcutKey(string code) => Lc.FirstOrDefault(s => s.id == code);
 
-    public MacroExpander Update(string code) => GetShortcutKey(code);
-
     public void Delete(MacroExpander shortcut)
     {
         Lc.Remove(shortcut);

@@ -47,7 +47,7 @@ public partial class ShortcutKeyPage : ContentPage
     private void SaveButtonClicked(object sender, EventArgs e)
     {
         AppState.Catalog.Save();
-        MacroExpander updatedKey = AppState.Catalog.Update(code);
+        MacroExpander updatedKey = AppState.Catalog.GetShortcutKey(code);
         updatedKey.tpZ = parameter.tpZ;
         updatedKey.QPC = parameter.QPC;
         _ = Task.Run(() => Dispatcher.Dispatch(async () =>
